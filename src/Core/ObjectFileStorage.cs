@@ -1,0 +1,45 @@
+#region Using
+
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+
+#endregion
+
+namespace Core
+{
+    public class ObjectFileStorage<T> where T : class, new()
+    {
+        private string storagePath;
+
+        public ObjectFileStorage(string path)
+        {
+            storagePath = path;
+        }
+
+        public T GetProfile()
+        {
+            T data;
+            if (File.Exists(storagePath))
+            {
+                BinaryFormatter bf = new BinaryFormatter();
+                FileStream file = File.Open(storagePath, FileMode.Open);
+                data = bf.Deserialize(file) as T;
+                file.Close();
+            }
+            else
+            {
+                data = new T();
+            }
+            return data;
+        }
+
+        public void SaveProfile(T profile)
+        {
+            FileStream fileStream = File.Create(storagePath);
+            BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Serialize(fileStream, profile);
+			fileStream.Close();	
+        }
+
+    }
+}
