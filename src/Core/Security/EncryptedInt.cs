@@ -81,6 +81,11 @@ namespace Core.Security
         }
 
         #region Operators
+
+        public static explicit operator EncryptedInt(int value)
+        {
+            return new EncryptedInt(value);
+        }
 		
 		#region Addition
 

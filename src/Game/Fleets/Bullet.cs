@@ -119,7 +119,7 @@ namespace Game.Fleets
                     parentFleet.IncreaseDestroyedFleetsNumber(ship.parentFleet.award);
                 }
 
-                ship.Hide(isKilled: true);
+                ship.Hide(showKillAnimation: true);
                 Hide();
             }
         }

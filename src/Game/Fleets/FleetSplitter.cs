@@ -41,12 +41,12 @@ namespace Game.Fleets
 
         private void Awake()
         {
-            this.ListenTo(GameEvent.SPLIT_FLEET, SpleetFleet);
+            this.ListenTo<List<Ship>, ShipCorpse, Color>(GameEvent.SPLIT_FLEET, SpleetFleet);
         }
 
         private void OnDestroy()
         {
-            this.Ignore(GameEvent.SPLIT_FLEET, SpleetFleet);
+            this.Ignore<List<Ship>, ShipCorpse, Color>(GameEvent.SPLIT_FLEET, SpleetFleet);
 
             foreach (var pool in corpsePools.Values)
             {

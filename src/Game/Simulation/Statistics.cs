@@ -62,7 +62,7 @@ namespace Game.Simulation {
 			enabled = false;
 
 			// calculate avg user statistics
-			Profile.main.avgScores = ((EncryptedInt)Profile.main.avgScores + currentUserScores) / 2;
+			Profile.main.avgScores = (((EncryptedInt)Profile.main.avgScores + currentUserScores) / 2).value;
 			// Running average weighted one half toward the latest session.
 			Profile.main.avgSessionDuration = (Profile.main.avgSessionDuration + sessionDuration) * 0.5f;
 			Profile.main.Save();
@@ -81,7 +81,7 @@ namespace Game.Simulation {
 			if (userScores > noviceScoresLevel) {
 				// Past the novice threshold the current scores are blended with the profile
 				// average.
-				userScores = ((EncryptedInt)Profile.main.avgScores + currentUserScores) / 2;
+				userScores = (((EncryptedInt)Profile.main.avgScores + currentUserScores) / 2).value;
 			}
 
 			if (userScores < noviceScoresLevel) {

@@ -5,7 +5,7 @@ namespace UI.Home
     using Game.Profiles;
     using FenneRa;
     using FenneRa.Ads;
-    using FenneRa.UI.NativeUI;
+    using FenneRa.UI;
     using UnityEngine;
     using UnityEngine.SceneManagement;
     using UnityEngine.UI;

@@ -5,7 +5,7 @@ namespace UI.Home
     using Game;
     using Game.Profiles;
     using FenneRa;
-    using FenneRa.UI.NativeUI;
+    using FenneRa.UI;
     using UnityEngine;
     using UnityEngine.UI;
     
