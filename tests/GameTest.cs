@@ -21,6 +21,47 @@ namespace Tests
         }
     }
 
+    /// <summary>
+    /// A test that plays scenes through the host, as a player would, from a fresh profile.
+    /// </summary>
+    public abstract class SceneTest : GameTest
+    {
+        protected SceneTest()
+        {
+            Game.Profiles.Profile.main.Reset();
+            Game.Profiles.Profile.main.Save();
+        }
+
+        /// <summary>Starts the scene in a fresh engine, the project's singletons reset as a new run has them.</summary>
+        protected static void Begin(string scene)
+        {
+            UnityEngine.Engine.Reset();
+            foreach (var type in new[] { typeof(Core.CoreLoop), typeof(Core.UI.WidgetManager), typeof(Game.Simulation.Statistics), typeof(Game.Fleets.NPC.NPCFleetBehaviorSource) })
+                typeof(Core.Singleton<>).MakeGenericType(type).GetField("applicationIsQuitting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            Host.Player.Start(scene);
+        }
+
+        /// <summary>Runs frames until the SDK's ad settings request has been answered, as it is at once from this machine.</summary>
+        protected static void WaitForAds()
+        {
+            var state = typeof(FenneRa.Ads.AdMob).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            for (int i = 0; i < 1000 && state.GetValue(FenneRa.FenneRaInstance.main.adMob) == null; i++)
+            {
+                System.Threading.Thread.Sleep(5);
+                UnityEngine.Engine.Frame();
+            }
+        }
+
+        protected static string Run(params string[] commands)
+        {
+            var output = new System.Text.StringBuilder();
+            foreach (var c in commands) output.Append(Host.Player.Command(c));
+            return output.ToString();
+        }
+
+        protected static UnityEngine.GameObject Find(string name) => UnityEngine.GameObject.Find(name);
+    }
+
     [CollectionDefinition("Game", DisableParallelization = true)]
     public class GameCollection { }
 }

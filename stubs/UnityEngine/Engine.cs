@@ -34,7 +34,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the loop, for a fresh start in the same process.</summary>
         public static void Reset()
         {
-            foreach (var g in objects.ToList()) g.destroyed = true;
+            foreach (var g in objects.Where(o => !o.destroyed && o.transform.parent == null).ToList()) DestroyNow(g);
             foreach (var l in new IList[] { objects, behaviours, pendingStarts, coroutines, toDestroy, bodies, colliders, renderers, animators, cameras, errors, AudioSource.played }) l.Clear();
             Time.Reset();
             fixedTime = 0;

@@ -79,10 +79,11 @@ namespace UnityEngine
         public GameObject(string name, params Type[] componentTypes)
         {
             objectName = name;
-            transform = (Transform)AddRaw(typeof(Transform));
+            bool rect = componentTypes.Contains(typeof(RectTransform));
+            transform = (Transform)AddRaw(rect ? typeof(RectTransform) : typeof(Transform));
             Engine.Register(this);
             foreach (var t in componentTypes)
-                AddComponent(t);
+                if (t != typeof(RectTransform)) AddComponent(t);
         }
 
         private GameObject(string name, bool raw) { objectName = name; }

@@ -47,6 +47,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => active;
         public static int sceneCount => loaded.Count;
+        /// <summary>The names of the open scenes, for the host.</summary>
+        public static string[] loadedSceneNames => loaded.Select(s => s.name).ToArray();
 
         private static string NameOf(int buildIndex) => registry.First(r => r.Value.index == buildIndex).Key;
 
