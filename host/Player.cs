@@ -21,7 +21,8 @@ namespace Host
         {
             SceneManager.Register("Splash", 0, Menus.BuildSplash);
             SceneManager.Register("Home", 1, Menus.BuildHome);
-            SceneManager.Register("Location", 2, Location.Build);
+            SceneManager.Register("Location", 2, Location.BuildScene);
+            Location.Layers();
         }
 
         /// <summary>Starts afresh with the named scene and runs its first frame.</summary>

@@ -65,6 +65,9 @@ namespace Game.Simulation {
 			Profile.main.avgScores = (((EncryptedInt)Profile.main.avgScores + currentUserScores) / 2).value;
 			// Running average weighted one half toward the latest session.
 			Profile.main.avgSessionDuration = (Profile.main.avgSessionDuration + sessionDuration) * 0.5f;
+			Profile.main.lastScores = scores;
+			if (scores > Profile.main.bestScores)
+				Profile.main.bestScores = scores;
 			Profile.main.Save();
 		}
 

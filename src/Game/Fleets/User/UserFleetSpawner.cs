@@ -11,6 +11,9 @@ namespace Game.Fleets.User
         [Tooltip("Fleet prefabs to create a fleet ship.")]
         public UserFleet[] userFleetsPrefabs;
 
+        [Tooltip("The stick which steers the user fleet.")]
+        public Core.UI.Controllers.Stick stick;
+
         private UserFleet userFleet;
 
         private void Awake()
@@ -25,6 +28,11 @@ namespace Game.Fleets.User
 
         private void Start()
         {
+            // The stick follows the controls saved in the settings.
+            stick.fixPosition = Profiles.Profile.main.fixedControls;
+            if (!Profiles.Profile.main.useLeftStick)
+                stick.UseRightScreenSide();
+
             // selectedShipIndex indexes the prefab array directly, so a saved index outside
             // userFleetsPrefabs throws here.
             UserFleet fleetPrefab = userFleetsPrefabs[Profiles.Profile.main.selectedShipIndex];
