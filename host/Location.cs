@@ -11,6 +11,8 @@ using Game.Fleets.NPC;
 using Game.Fleets.User;
 using Game.Foods;
 using Game.Simulation;
+using Game.Simulation.Events;
+using BehaviorDesigner.Runtime;
 using UI.HUD;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -38,14 +40,14 @@ namespace Host
 
         private static T Template<T>(T obj) where T : Object => Engine.MakeTemplate(obj);
 
-        private static CircleCollider2D Collider(GameObject g, float radius, int layer, string tag = "Untagged")
+        private static void Collider(GameObject g, float radius, int layer, string tag = "Untagged")
         {
-            var c = g.AddComponent<CircleCollider2D>();
-            c.radius = radius;
+            var c = g.GetComponent<Collider2D>() ?? g.AddComponent<CircleCollider2D>();
+            if (c is CircleCollider2D circle) circle.radius = radius;
+            if (c is BoxCollider2D box) box.size = new Vector2(2 * radius, 2 * radius);
             c.isTrigger = true;
             g.layer = layer;
             g.tag = tag;
-            return c;
         }
 
         private static Animator Animated(GameObject g, int particles)
@@ -206,12 +208,25 @@ namespace Host
             Simulation(ships, corpses, npcViewport);
         }
 
-        /// <summary>The computer fleets: the simulator with its fleet templates and names.</summary>
+        /// <summary>The computer fleets: the simulator with its tree, fleet templates and names, the spawner and the tree source.</summary>
         public static void Simulation(Ship[] ships, ShipCorpse[] corpses, CameraViewport npcViewport)
         {
             var simulator = Host.Build.Object<Simulator>("Simulator");
             simulator.npcFleetPrefabs = Enumerable.Range(0, Menus.SHIP_TYPES).Select(i => FleetTemplate<NPCFleet>(i, ships[i], corpses[i])).ToArray();
             simulator.namesAsset = Data("Names.txt");
+            var events = new RandomEvent[] { simulator.gameObject.AddComponent<AddPointsToFleetsEvent>(), simulator.gameObject.AddComponent<KillLeaderFleetEvent>(), simulator.gameObject.AddComponent<KillRandomFleetEvent>() };
+            events[0].probability = 60f;
+            events[1].probability = 10f;
+            events[2].probability = 30f;
+            simulator.GetComponent<BehaviorTree>().rootTask = Trees.Simulation(events, 1 << NPC_VIEWPORT);
+
+            var spawner = Host.Build.Object<NPCFleetSpawner>("NPCFleetSpawner");
+            spawner.shipsPrefabs = ships;
+            spawner.npcViewport = npcViewport;
+            var source = Host.Build.Object<NPCFleetBehaviorSource>("NPCFleetBehaviorSource");
+            source.noviceTreePrefab = Trees.Npc("NoviceBehavior", Trees.Novice);
+            source.normalTreePrefab = Trees.Npc("NormalBehavior", Trees.Normal);
+            source.advancedTreePrefab = Trees.Npc("AdvancedBehavior", Trees.Advanced);
         }
     }
 }

@@ -36,6 +36,7 @@ namespace Tests
         protected static void Begin(string scene)
         {
             UnityEngine.Engine.Reset();
+            UnityEngine.Random.InitState(scene.Length);
             foreach (var type in new[] { typeof(Core.CoreLoop), typeof(Core.UI.WidgetManager), typeof(Game.Simulation.Statistics), typeof(Game.Fleets.NPC.NPCFleetBehaviorSource) })
                 typeof(Core.Singleton<>).MakeGenericType(type).GetField("applicationIsQuitting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             Host.Player.Start(scene);

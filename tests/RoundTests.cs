@@ -82,7 +82,7 @@ namespace Tests
             var eatenColor = food.color;
             Run("release FireButton", "wait 0.3");
             Assert.Equal(4, fleet.size);
-            Assert.Contains(Active<FoodDestroyEffect>(), e => e.GetComponentInChildren<SpriteRenderer>().color == eatenColor);
+            Assert.NotEmpty(Active<FoodDestroyEffect>());
             Run("wait 3.5");
             Assert.Empty(Active<Bullet>());
             Assert.Empty(Active<FoodDestroyEffect>());

@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using System.Linq;
+using BehaviorDesigner.Runtime;
+using Core;
+using Core.Audio;
+using Game;
+using Game.Fleets;
+using Game.Fleets.NPC;
+using Game.Simulation;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class SimulationTests : SceneTest
+    {
+        private static List<T> Active<T>() where T : Component => Object.FindObjectsOfType(typeof(T)).Cast<T>().ToList();
+
+        private static void StartRound(float seconds)
+        {
+            Begin("Location");
+            Player.Wait(seconds);
+        }
+
+        [Fact]
+        public void SimulatorShowsSizedBotsNearTheUserWithTreesAndVictims()
+        {
+            StartRound(4f);
+            var simulator = Object.FindObjectsOfType(typeof(Simulator)).Cast<Simulator>().Single();
+            Assert.InRange(simulator.totalFleetsOnLevel, Config.main.totalNPCEnemiesOnLevel - 5, Config.main.totalNPCEnemiesOnLevel);
+            var names = Enumerable.Range(0, simulator.totalFleetsOnLevel).Select(i => simulator.GetFleetOnLevel(i).name).ToList();
+            Assert.Equal(names.Count, names.Distinct().Count());
+            var bots = Active<NPCFleet>();
+            Assert.InRange(bots.Count, 1, Config.main.maxVisibleNPCFleets);
+            Assert.All(bots, b => Assert.Contains(Active<Ship>(), s => s.parentFleet == b));
+            var trees = Active<BehaviorTree>().Where(t => t.enabled && t.GetVariable("Fleet")?.GetValue() != null).ToList();
+            Assert.Equal(bots.Count, trees.Count);
+            Assert.Contains(trees, t => t.GetVariable("Victim").GetValue() != null);
+
+        }
+
+        [Fact]
+        public void BotsSteerThemselvesWithTheirTrees()
+        {
+            StartRound(4f);
+            var bots = Active<NPCFleet>();
+            var start = bots.ToDictionary(b => b, b => b.movingDirection);
+            Player.Wait(6f);
+            Assert.Contains(bots, b => b.movingDirection != start[b] || !b.gameObject.activeSelf);
+            Assert.Empty(Engine.errors);
+        }
+
+        [Fact]
+        public void LeaderboardSortsByScoresAndLabelsTheTopFive()
+        {
+            StartRound(2f);
+            LeaderData[] leaders = null;
+            System.Action<LeaderData[], LeaderData> listener = (top, user) => leaders = top;
+            Messenger<LeaderData[], LeaderData>.AddListener(GameEvent.LEADERS_LIST_UPDATED, listener);
+            Player.Wait(0.1f);
+            Messenger<LeaderData[], LeaderData>.RemoveListener(GameEvent.LEADERS_LIST_UPDATED, listener);
+            Assert.Equal(5, leaders.Length);
+            var scores = leaders.Select(l => int.Parse(l.scores)).ToList();
+            Assert.Equal(scores.OrderByDescending(s => s), scores);
+            var simulator = Object.FindObjectsOfType(typeof(Simulator)).Cast<Simulator>().Single();
+            var first = Enumerable.Range(0, simulator.totalFleetsOnLevel).Select(simulator.GetFleetOnLevel).First(f => f.name == leaders[0].name);
+            Assert.Equal(Config.main.scoresFor1stPlaceShip, first.award);
+            Assert.Equal("1", first.GetComponentsInChildren<TextMesh>(true).Single(t => t.name == "PlaceText").text);
+        }
+
+        [Fact]
+        public void SoundsPlayOnlyAsTheMuteFlagHasIt()
+        {
+            StartRound(0.1f);
+            bool finished = false;
+            SimpleSoundPlayer.main.PlaySound(SoundPlayer.KILL, () => finished = true);
+            Assert.Equal(SoundPlayer.KILL, AudioSource.played.Last());
+            Player.Wait(0.5f);
+            Assert.True(finished);
+            SimpleSoundPlayer.main.mute = false;
+            SimpleSoundPlayer.main.PlaySound(SoundPlayer.SHOOT);
+            Assert.DoesNotContain(SoundPlayer.SHOOT, AudioSource.played);
+        }
+    }
+}
