@@ -321,7 +321,7 @@ namespace UnityEngine
         private static bool Serialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
-            if (f.DeclaringType.Assembly == typeof(Engine).Assembly) return !f.IsInitOnly || !typeof(Delegate).IsAssignableFrom(f.FieldType);
+            if (f.DeclaringType.Assembly == typeof(Engine).Assembly) return true;
             if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) return false;
             var t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
             return t.IsPrimitive || t.IsEnum || t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (t.IsClass && t.IsSerializable);
@@ -484,7 +484,6 @@ namespace UnityEngine
             foreach (var o in toDestroy.ToList()) DestroyNow(o);
             toDestroy.Clear();
             Input.EndFrame();
-            SceneManager.ProcessEndOfFrame();
         }
 
         private static void RunStarts()

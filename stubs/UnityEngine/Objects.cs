@@ -122,7 +122,7 @@ namespace UnityEngine
                     if (GetComponent(t) == null)
                         AddComponent(t.IsAbstract ? Engine.ConcreteFor(t) : t);
             var c = AddRaw(type);
-            if (type == typeof(RectTransform) || typeof(Transform).IsAssignableFrom(type)) return c;
+            if (typeof(Transform).IsAssignableFrom(type)) return c;
             Engine.OnComponentAdded(c);
             return c;
         }

@@ -84,8 +84,6 @@ namespace UnityEngine.SceneManagement
             foreach (var a in now) a();
         }
 
-        internal static void ProcessEndOfFrame() { }
-
         private static void Unload(Scene scene)
         {
             if (scene.handle == 0) return;
