@@ -124,7 +124,7 @@ namespace Host
             userViewport.gameObject.layer = USER_VIEWPORT;
             userViewport.GetComponent<BoxCollider2D>().isTrigger = true;
             var npcViewport = Host.Build.Object<CameraViewport>("NPCViewport", cam.transform);
-            npcViewport.scaleFactor = 2f;
+            npcViewport.scaleFactor = 3f;
             npcViewport.gameObject.layer = NPC_VIEWPORT;
             npcViewport.GetComponent<BoxCollider2D>().isTrigger = true;
 

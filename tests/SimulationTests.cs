@@ -47,9 +47,37 @@ namespace Tests
             StartRound(4f);
             var bots = Active<NPCFleet>();
             var start = bots.ToDictionary(b => b, b => b.movingDirection);
-            Player.Wait(6f);
+            bool shot = false, foundFood = false;
+            for (int i = 0; i < 60; i++)
+            {
+                Player.Wait(0.1f);
+                shot |= Active<Bullet>().Count > 0;
+                foundFood |= Active<BehaviorTree>().Any(t => t.enabled && t.GetVariable("Food")?.GetValue() != null);
+            }
             Assert.Contains(bots, b => b.movingDirection != start[b] || !b.gameObject.activeSelf);
+            Assert.True(shot && foundFood);
             Assert.Empty(Engine.errors);
+        }
+
+        [Fact]
+        public void KillingABotsLastShipDestroysItPaysItsAwardAndShowsItsName()
+        {
+            StartRound(3f);
+            var user = Environment.main.userFleet;
+            var bot = Active<NPCFleet>().First();
+            int award = bot.award;
+            Active<BehaviorTree>().Single(t => t.GetVariable("Fleet")?.GetValue() == bot).enabled = false;
+            bot.SetSize(1);
+            Player.Wait(0.1f);
+            var gun = user.GetComponentInChildren<Ship>().transform;
+            bot.position = gun.position + gun.right * 3f;
+            bot.SetMovingDirection(user.movingDirection);
+            Active<Ship>().Single(s => s.parentFleet == bot).position = bot.position;
+            Run("press FireButton", "wait 0.3", "release FireButton");
+            Assert.False(bot.gameObject.activeSelf);
+            Assert.Equal(Config.main.scoresForKilledShip + award, user.scores.value);
+            Assert.Contains("You destroyed:</color> <color=#979097>" + bot.name, Player.Screen());
+            Assert.NotEmpty(Active<ShipDestroyEffect>());
         }
 
         [Fact]

@@ -362,7 +362,8 @@ namespace UnityEngine
                 foreach (var item in list) nl.Add(CopyValue(item, map));
                 return nl;
             }
-            if (!v.GetType().IsSerializable) return v;
+            // The behaviour tree runtime serialises its tasks whether or not their classes are marked.
+            if (!v.GetType().IsSerializable && !(v is BehaviorDesigner.Runtime.Tasks.Task)) return v;
             var copy = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(v.GetType());
             map[v] = copy;
             for (var t = v.GetType(); t != null && t != typeof(object); t = t.BaseType)
