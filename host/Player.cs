@@ -22,6 +22,7 @@ namespace Host
             SceneManager.Register("Splash", 0, Menus.BuildSplash);
             SceneManager.Register("Home", 1, Menus.BuildHome);
             SceneManager.Register("Location", 2, Location.BuildScene);
+            SceneManager.Register("FormationEditor", 3, FormationEditor.BuildScene);
             Location.Layers();
         }
 
