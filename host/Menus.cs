@@ -154,6 +154,17 @@ namespace Host
             ships.coins = Build.Text("ShipsCoins", t);
             var scroll = Build.Ui<Core.UI.FishEyeScrollViewEffect>("ShipsScroll", t, 640, 400, 1200, 300);
             scroll.selector = Build.Image("ShipSelector", t, 640, 400, 260, 260).transform;
+            // The scroll rect's part: the content follows the pointer along x while dragged.
+            float dragStartPointer = 0f, dragStartContent = 0f;
+            Build.Trigger(scroll.gameObject, EventTriggerType.BeginDrag, () =>
+            {
+                dragStartPointer = Input.mousePosition.x;
+                dragStartContent = scroll.transform.position.x;
+                scroll.BeginDrag();
+            });
+            Build.Trigger(scroll.gameObject, EventTriggerType.Drag, () =>
+                scroll.transform.position = new Vector3(dragStartContent + Input.mousePosition.x - dragStartPointer, scroll.transform.position.y));
+            Build.Trigger(scroll.gameObject, EventTriggerType.EndDrag, scroll.EndDrag);
             ships.shipScrollView = scroll;
             ships.shipElements = new ShipStoreElement[SHIP_TYPES];
             for (int i = 0; i < SHIP_TYPES; i++)

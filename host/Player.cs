@@ -52,6 +52,9 @@ namespace Host
 
         private static Vector2 Centre(GameObject g) => g.transform.position;
 
+        /// <summary>The element a drag has begun on, until the pointer is released.</summary>
+        private static GameObject dragged;
+
         /// <summary>Carries out one command and returns what it prints.</summary>
         public static string Command(string line)
         {
@@ -83,6 +86,7 @@ namespace Host
                 case "drag":
                 {
                     var g = Find(arg(1));
+                    if (dragged != g) EventSystem.Pointer(dragged = g, EventTriggerType.BeginDrag);
                     Input.SetPointer(new Vector2(number(2), number(3)), true);
                     EventSystem.Pointer(g, EventTriggerType.Drag);
                     break;
@@ -92,6 +96,8 @@ namespace Host
                     var g = Find(arg(1));
                     Input.SetPointer(words.Length > 3 ? new Vector2(number(2), number(3)) : (Vector2)Input.mousePosition, false);
                     EventSystem.Pointer(g, EventTriggerType.PointerUp);
+                    if (dragged == g) EventSystem.Pointer(g, EventTriggerType.EndDrag);
+                    dragged = null;
                     break;
                 }
                 case "type":
