@@ -71,6 +71,27 @@ namespace Tests
         }
 
         [Fact]
+        public void SavedControlsPlaceADynamicRightStickAndAutoFireShootsFromTheStart()
+        {
+            Profile.main.fixedControls = false;
+            Profile.main.useLeftStick = false;
+            Profile.main.autoFire = true;
+            var fleet = StartRound(3f);
+            Assert.Contains(Active<Bullet>(), b => (b.position - fleet.position).magnitude < 12f);
+            var stick = Find("Stick");
+            Assert.Equal(0f, stick.GetComponent<CanvasGroup>().alpha);
+
+            Run("touch 300 200", "frames 2");
+            Assert.Equal(Vector2.up, fleet.movingDirection);
+            Run("untouch", "frames 1", "touch 1000 300", "frames 1", "touch 1100 300", "frames 1");
+            Assert.Equal(1f, stick.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(new Vector3(1000, 300), stick.transform.position);
+            Assert.Equal(Vector2.right, fleet.movingDirection);
+            Run("untouch", "frames 2");
+            Assert.Equal(0f, stick.GetComponent<CanvasGroup>().alpha);
+        }
+
+        [Fact]
         public void FireShootsFromEveryShipBulletsExpireAndEatenFoodGrowsTheFleet()
         {
             var fleet = StartRound(2f);
@@ -101,8 +122,16 @@ namespace Tests
             Run("wait 2.5");
             Assert.Equal(Config.main.fleetSpeed, fleet.velocity.magnitude, 1);
             Assert.All(Active<ShipCorpse>(), c => Assert.True(c.GetComponentInChildren<SpriteRenderer>().color.a < 1f));
-            Run("wait 30");
+            var corpse = Active<ShipCorpse>().First();
+            var gun = fleet.GetComponentInChildren<Ship>().transform;
+            corpse.transform.position = gun.position + gun.right * 3f;
+            Run("press FireButton", "wait 0.2", "release FireButton");
+            Assert.Equal(3, fleet.size);
+            var effect = Active<CorpseDestroyEffect>().Single();
+            Assert.Equal(corpse.color, effect.GetComponentInChildren<SpriteRenderer>(true).color);
+            Run("wait 8");
             Assert.Empty(Active<ShipCorpse>());
+            Assert.Empty(Active<CorpseDestroyEffect>());
         }
 
         [Fact]

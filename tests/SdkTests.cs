@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -36,18 +37,20 @@ namespace Tests
 
         private static BririVex LoadSettings() => new ObjectFileStorage<BririVex>(Path.Combine(Application.persistentDataPath, "sgs.dat")).GetProfile();
 
-        /// <summary>Answers one request as the web proxy the process is pointed at, and returns the request line.</summary>
-        private static async Task<string> ServeOnce(TcpListener listener, string body)
+        /// <summary>Answers every request as the web proxy the process is pointed at, until the listener stops, and keeps the request lines.</summary>
+        private static async Task Serve(TcpListener listener, string body, ConcurrentQueue<string> requests)
         {
-            using (var client = await listener.AcceptTcpClientAsync())
-            using (var stream = client.GetStream())
+            while (true)
             {
-                var reader = new StreamReader(stream, Encoding.ASCII);
-                string requestLine = await reader.ReadLineAsync();
-                while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) { }
-                var answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
-                await stream.WriteAsync(answer, 0, answer.Length);
-                return requestLine;
+                using (var client = await listener.AcceptTcpClientAsync())
+                using (var stream = client.GetStream())
+                {
+                    var reader = new StreamReader(stream, Encoding.ASCII);
+                    requests.Enqueue(await reader.ReadLineAsync());
+                    while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) { }
+                    var answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
+                    await stream.WriteAsync(answer, 0, answer.Length);
+                }
             }
         }
 
@@ -60,10 +63,11 @@ namespace Tests
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
             try
             {
-                var served = ServeOnce(listener, "inter:ca-app-1,video:ca-app-2");
+                var requests = new ConcurrentQueue<string>();
+                _ = Serve(listener, "inter:ca-app-1,video:ca-app-2", requests);
                 Begin("Home");
                 WaitForAds();
-                Assert.Contains("/ads/ads.", served.Result);
+                Assert.Contains(requests, r => r.Contains("/ads/ads."));
                 var adMob = FenneRaInstance.main.adMob;
                 Assert.Equal("ca-app-1", adMob.androidInterstitialId);
                 Assert.Equal("ca-app-2", adMob.androidVideoId);

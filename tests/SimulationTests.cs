@@ -77,7 +77,10 @@ namespace Tests
             Assert.False(bot.gameObject.activeSelf);
             Assert.Equal(Config.main.scoresForKilledShip + award, user.scores.value);
             Assert.Contains("You destroyed:</color> <color=#979097>" + bot.name, Player.Screen());
-            Assert.NotEmpty(Active<ShipDestroyEffect>());
+            var effect = Active<ShipDestroyEffect>().Single();
+            Assert.Equal(bot.color, effect.GetComponentInChildren<SpriteRenderer>(true).color);
+            Player.Wait(1f);
+            Assert.Empty(Active<ShipDestroyEffect>());
         }
 
         [Fact]
