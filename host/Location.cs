@@ -127,6 +127,8 @@ namespace Host
             npcViewport.scaleFactor = 3f;
             npcViewport.gameObject.layer = NPC_VIEWPORT;
             npcViewport.GetComponent<BoxCollider2D>().isTrigger = true;
+            // Both viewports lie on the plane the fleets move in, in front of the camera.
+            userViewport.transform.localPosition = npcViewport.transform.localPosition = new Vector3(0, 0, 10);
 
             Menus.BuildCommon();
             Host.Build.Object<GlobalLight>("GlobalLight").direction = LightDirection.LeftDown;

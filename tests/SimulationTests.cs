@@ -60,6 +60,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAdvancedBotSplitsWhenTooCloseToItsVictim()
+        {
+            StartRound(3f);
+            var user = Environment.main.userFleet;
+            var bot = Active<NPCFleet>().First();
+            var tree = Object.Instantiate(NPCFleetBehaviorSource.main.advancedTreePrefab);
+            NPCFleetBehaviorSource.main.ReturnBehavior(bot.SetBehavior(tree));
+            bot.SetSize(6);
+            bot.SetVictim(user);
+            bot.position = user.position + Vector3.right * (user.radius + bot.radius + 0.5f);
+            int corpses = Active<ShipCorpse>().Count;
+            Player.Wait(0.1f);
+            Assert.Equal(3, bot.size);
+            Assert.Equal(corpses + 3, Active<ShipCorpse>().Count);
+            Assert.Contains(Active<ShipCorpse>(), c => (c.color.r, c.color.g, c.color.b) == (bot.color.r, bot.color.g, bot.color.b));
+        }
+
+        [Fact]
         public void KillingABotsLastShipDestroysItPaysItsAwardAndShowsItsName()
         {
             StartRound(3f);
