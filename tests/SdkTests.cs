@@ -78,11 +78,15 @@ namespace Tests
                 Assert.False(adMob.ShowCrossLevelInterstitial());
                 Assert.Equal(2, LoadSettings().adMobSettings.totalLevelsPassedAfterLastInterstitial);
                 Assert.Equal(adMob.interstitialLevelRate, LoadSettings().adMobSettings.currentInterstitialRate);
+                adMob.DisableAdsInGame();
+                Assert.False(LoadSettings().adMobSettings.showAds);
             }
             finally
             {
                 WebRequest.DefaultWebProxy = proxy;
                 listener.Stop();
+                BririVex.main.adMobSettings.showAds = true;
+                BririVex.main.Save();
             }
 
             Begin("Home");
