@@ -84,7 +84,7 @@ namespace Tests
             var user = Environment.main.userFleet;
             var bot = Active<NPCFleet>().First();
             int award = bot.award;
-            Active<BehaviorTree>().Single(t => t.GetVariable("Fleet")?.GetValue() == bot).enabled = false;
+            Active<BehaviorTree>().Single(t => ReferenceEquals(t.GetVariable("Fleet")?.GetValue(), bot)).enabled = false;
             bot.SetSize(1);
             Player.Wait(0.1f);
             var gun = user.GetComponentInChildren<Ship>().transform;
