@@ -7,6 +7,7 @@ using Game;
 using Game.Fleets;
 using Game.Fleets.NPC;
 using Game.Simulation;
+using Game.Simulation.Events;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -99,6 +100,24 @@ namespace Tests
             Assert.Equal(bot.color, effect.GetComponentInChildren<SpriteRenderer>(true).color);
             Player.Wait(1f);
             Assert.Empty(Active<ShipDestroyEffect>());
+        }
+
+        [Fact]
+        public void RandomEventsAddPointsAndKillAnInvisibleLeaderPayingItsAward()
+        {
+            StartRound(2f);
+            var simulator = Object.FindObjectsOfType(typeof(Simulator)).Cast<Simulator>().Single();
+            int Total() => Enumerable.Range(0, simulator.totalFleetsOnLevel).Sum(i => simulator.GetFleetOnLevel(i).scores.value);
+            int before = Total();
+            simulator.GetComponent<AddPointsToFleetsEvent>().Perform(simulator);
+            Assert.InRange(Total() - before, 500, 999);
+
+            var leader = simulator.GetLeaderFleet();
+            Assert.False(leader.gameObject.activeSelf);
+            before = Total() - leader.scores.value;
+            simulator.GetComponent<KillLeaderFleetEvent>().Perform(simulator);
+            Assert.Equal(0, leader.scores.value);
+            Assert.Equal(before + Config.main.scoresForDestroyedFleet + Config.main.scoresForKilledShip * Config.main.maxShipsInFleet, Total());
         }
 
         [Fact]
