@@ -61,6 +61,10 @@ namespace Tests
         }
 
         protected static UnityEngine.GameObject Find(string name) => UnityEngine.GameObject.Find(name);
+
+        /// <summary>The live, active components of that type.</summary>
+        protected static System.Collections.Generic.List<T> Active<T>() where T : UnityEngine.Component =>
+            System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<T>(UnityEngine.Object.FindObjectsOfType(typeof(T))));
     }
 
     [CollectionDefinition("Game", DisableParallelization = true)]

@@ -24,8 +24,6 @@ namespace Tests
             return Environment.main.userFleet;
         }
 
-        private static List<T> Active<T>() where T : Component => Object.FindObjectsOfType(typeof(T)).Cast<T>().ToList();
-
         [Fact]
         public void UserFleetSpawnsWithSelectedShipColourNameAndBonusBlinksAndIsFollowed()
         {

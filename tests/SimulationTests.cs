@@ -17,8 +17,6 @@ namespace Tests
 {
     public class SimulationTests : SceneTest
     {
-        private static List<T> Active<T>() where T : Component => Object.FindObjectsOfType(typeof(T)).Cast<T>().ToList();
-
         private static void StartRound(float seconds)
         {
             Begin("Location");
@@ -29,7 +27,7 @@ namespace Tests
         public void SimulatorShowsSizedBotsNearTheUserWithTreesAndVictims()
         {
             StartRound(4f);
-            var simulator = Object.FindObjectsOfType(typeof(Simulator)).Cast<Simulator>().Single();
+            var simulator = Active<Simulator>().Single();
             Assert.InRange(simulator.totalFleetsOnLevel, Config.main.totalNPCEnemiesOnLevel - 5, Config.main.totalNPCEnemiesOnLevel);
             var names = Enumerable.Range(0, simulator.totalFleetsOnLevel).Select(i => simulator.GetFleetOnLevel(i).name).ToList();
             Assert.Equal(names.Count, names.Distinct().Count());
@@ -106,7 +104,7 @@ namespace Tests
         public void RandomEventsAddPointsAndKillAnInvisibleLeaderPayingItsAward()
         {
             StartRound(2f);
-            var simulator = Object.FindObjectsOfType(typeof(Simulator)).Cast<Simulator>().Single();
+            var simulator = Active<Simulator>().Single();
             int Total() => Enumerable.Range(0, simulator.totalFleetsOnLevel).Sum(i => simulator.GetFleetOnLevel(i).scores.value);
             int before = Total();
             simulator.GetComponent<AddPointsToFleetsEvent>().Perform(simulator);
@@ -132,7 +130,7 @@ namespace Tests
             Assert.Equal(5, leaders.Length);
             var scores = leaders.Select(l => int.Parse(l.scores)).ToList();
             Assert.Equal(scores.OrderByDescending(s => s), scores);
-            var simulator = Object.FindObjectsOfType(typeof(Simulator)).Cast<Simulator>().Single();
+            var simulator = Active<Simulator>().Single();
             var first = Enumerable.Range(0, simulator.totalFleetsOnLevel).Select(simulator.GetFleetOnLevel).First(f => f.name == leaders[0].name);
             Assert.Equal(Config.main.scoresFor1stPlaceShip, first.award);
             Assert.Equal("1", first.GetComponentsInChildren<TextMesh>(true).Single(t => t.name == "PlaceText").text);
