@@ -42,11 +42,15 @@ namespace Tests
             Host.Player.Start(scene);
         }
 
-        /// <summary>Runs frames until the SDK's ad settings request has been answered, as it is at once from this machine.</summary>
+        /// <summary>
+        /// Runs frames until the SDK's ad settings request has been answered, as it is at once from this machine;
+        /// the answer sets up a new ads state in place of the one the SDK starts with.
+        /// </summary>
         protected static void WaitForAds()
         {
             var state = typeof(FenneRa.Ads.AdMob).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            for (int i = 0; i < 1000 && state.GetValue(FenneRa.FenneRaInstance.main.adMob) == null; i++)
+            var first = state.GetValue(FenneRa.FenneRaInstance.main.adMob);
+            for (int i = 0; i < 1000 && state.GetValue(FenneRa.FenneRaInstance.main.adMob) == first; i++)
             {
                 System.Threading.Thread.Sleep(5);
                 UnityEngine.Engine.Frame();

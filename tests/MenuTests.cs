@@ -134,8 +134,9 @@ namespace Tests
         [Fact]
         public void CoinsStoreIsAnsweredUnpaidUnlessPaidAndRemoveAdsTurnsAdsOff()
         {
-            StartHome();
+            Begin("Home");
             Run("click StoreButton");
+            Assert.False(FenneRaInstance.main.adMob.running, "no ads until the ad settings are answered");
             Assert.Contains("text StoreCoins: 0", Player.Screen());
             Assert.Null(Find("RestoreButton"));
             Run("click Coins7000");

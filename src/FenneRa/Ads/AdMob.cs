@@ -173,7 +173,7 @@ namespace FenneRa.Ads
             }
         }
 
-        private AdMobState state;
+        private AdMobState state = new NoAdsAdMobState();
 
         private void Start()
         {
