@@ -109,6 +109,7 @@ namespace Tests
             Profile.main.coins = new EncryptedInt(1500);
             Run("click BuyButton", "click ConfirmOkButton");
             Assert.Equal(500, Profile.main.coins.value);
+            Assert.Contains("text Coins: 500", Player.Screen());
             Assert.True(Profile.main.IsShipUnlocked(1));
             Assert.Null(Find("Ship1Lock"));
             Assert.Null(Find("Ship1PricePanel"));

@@ -243,7 +243,7 @@ namespace UI.Home
                 this.shipElements[this.selectedShipIndex].Unlock();
                 Profile.main.coins -= selectedElementsPrice;
                 Profile.main.Save();
-                this.SyncCoins();
+                this.Notify(GameEvent.COINS_AMOUNT_CHANGED);
             }
             else
             {
