@@ -127,6 +127,12 @@ namespace Tests
             Assert.Equal(3, fleet.size);
             var effect = Active<CorpseDestroyEffect>().Single();
             Assert.Equal(corpse.color, effect.GetComponentInChildren<SpriteRenderer>(true).color);
+            var left = Active<ShipCorpse>().Single();
+            left.transform.position = new Vector3(0, 1000);
+            Run("frames 2");
+            left.transform.position = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y);
+            Run("wait 3.2");
+            Assert.True(left.gameObject.activeSelf, "a corpse back in view stays");
             Run("wait 8");
             Assert.Empty(Active<ShipCorpse>());
             Assert.Empty(Active<CorpseDestroyEffect>());

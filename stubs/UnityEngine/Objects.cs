@@ -215,7 +215,16 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Stops only coroutines started by that method name; none are started by name here.</summary>
+        /// <summary>Starts the behaviour's own coroutine method of that name, so StopCoroutine(string) can stop it.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var method = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var c = StartCoroutine((IEnumerator)method.Invoke(this, null));
+            if (c != null) c.methodName = methodName;
+            return c;
+        }
+
+        /// <summary>Stops only coroutines started by that method name.</summary>
         public void StopCoroutine(string methodName)
         {
             foreach (var c in coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop();

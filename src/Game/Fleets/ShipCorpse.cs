@@ -71,8 +71,6 @@ namespace Game.Fleets
         
         private void OnCorpseBecameVisible()
         {
-            // The string overload stops only coroutines started by name. WaitForCorpseDisappear is
-            // started with an IEnumerator, so this call does not cancel it.
             StopCoroutine("WaitForCorpseDisappear");
         }
         
@@ -81,7 +79,7 @@ namespace Game.Fleets
             // Starting a coroutine on an inactive object throws, and renderers also become
             // invisible when their object is disabled.
             if (gameObject.activeInHierarchy)
-                StartCoroutine(WaitForCorpseDisappear());
+                StartCoroutine("WaitForCorpseDisappear");
         }
         
         private IEnumerator WaitForCorpseDisappear()
