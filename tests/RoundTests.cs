@@ -101,7 +101,11 @@ namespace Tests
             var eatenColor = food.color;
             Run("release FireButton", "wait 0.3");
             Assert.Equal(4, fleet.size);
-            Assert.NotEmpty(Active<FoodDestroyEffect>());
+            var effect = Active<FoodDestroyEffect>().Single();
+            // The pool hands out first the effect that went back last, here on the next frame.
+            while (effect.gameObject.activeSelf) Engine.Frame();
+            Messenger<Food>.Broadcast(GameEvent.FOOD_DESTROYED, food);
+            Assert.True(effect.gameObject.activeSelf, "handed out again the frame after it went back");
             Run("wait 3.5");
             Assert.Empty(Active<Bullet>());
             Assert.Empty(Active<FoodDestroyEffect>());
