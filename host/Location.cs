@@ -177,8 +177,10 @@ namespace Host
             background.bottomLeftCorner = Edge("BottomLeftCorner");
             background.bottomRightCorner = Edge("BottomRightCorner");
             background.leftEdge = Edge("LeftEdge");
+            background.leftEdge.transform.localRotation = Quaternion.Euler(0, 0, 90);
             background.topEdge = Edge("TopEdge");
             background.rightEdge = Edge("RightEdge");
+            background.rightEdge.transform.localRotation = Quaternion.Euler(0, 0, -90);
             background.bottomEdge = Edge("BottomEdge");
 
             var diagnostics = Host.Build.Object<FPSDisplay>("Diagnostics");

@@ -187,6 +187,7 @@ namespace Tests
             Assert.Equal(Config.main.levelMovingAreaSize * 1.5f, background.size.x);
             Assert.Equal(-Config.main.levelMovingAreaSize / 2, background.material.GetFloat("_LeftLimit"));
             Assert.Equal(new Vector3(150, 150), GameObject.Find("TopRightCorner").transform.localPosition);
+            Assert.True(GameObject.Find("LeftEdge").GetComponent<SpriteRenderer>().bounds.Contains(new Vector3(-150, 140)));
             Assert.Contains(Active<SpriteRenderer>(), r => r.name == "Shadow");
             Assert.Equal(9f, Camera.main.orthographicSize, 3);
             Assert.Contains(GUI.drawn, l => l.EndsWith("fps)"));

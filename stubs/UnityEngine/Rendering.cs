@@ -69,13 +69,15 @@ namespace UnityEngine
         /// <summary>The drawn size; setting it draws the sprite sliced to that size.</summary>
         public Vector2 size { get => drawSize; set { drawSize = value; drawMode = SpriteDrawMode.Sliced; } }
 
+        /// <summary>The box round the drawn sprite, scaled and rotated as its transform is.</summary>
         public override Bounds bounds
         {
             get
             {
                 Vector2 s = drawMode != SpriteDrawMode.Simple ? drawSize : sprite != null ? (Vector2)sprite.bounds.size : Vector2.one;
                 var scale = transform.lossyScale;
-                return new Bounds(transform.position, new Vector3(s.x * Mathf.Abs(scale.x), s.y * Mathf.Abs(scale.y)));
+                Vector3 across = transform.rotation * new Vector3(s.x * scale.x, 0), up = transform.rotation * new Vector3(0, s.y * scale.y);
+                return new Bounds(transform.position, new Vector3(Mathf.Abs(across.x) + Mathf.Abs(up.x), Mathf.Abs(across.y) + Mathf.Abs(up.y)));
             }
         }
     }
