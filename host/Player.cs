@@ -142,7 +142,7 @@ namespace Host
             return s.ToString();
         }
 
-        /// <summary>Each fleet: name, size, scores, place by scores, position.</summary>
+        /// <summary>Each fleet, highest scores first: name, size, scores, position.</summary>
         public static string State()
         {
             var fleets = UnityEngine.Object.FindObjectsOfType(typeof(Fleet)).Cast<Fleet>().OrderByDescending(f => f.scores.value).ToList();
@@ -150,8 +150,8 @@ namespace Host
             for (int i = 0; i < fleets.Count; i++)
             {
                 var f = fleets[i];
-                s.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0}{1}: size {2}, scores {3}, place {4}, at ({5:F1}, {6:F1})",
-                    f is Game.Fleets.User.UserFleet ? "user " : "", f.name, f.size, f.scores.value, i + 1, f.position.x, f.position.y));
+                s.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0}{1}: size {2}, scores {3}, at ({4:F1}, {5:F1})",
+                    f is Game.Fleets.User.UserFleet ? "user " : "", f.name, f.size, f.scores.value, f.position.x, f.position.y));
             }
             return s.ToString();
         }
