@@ -50,13 +50,11 @@ namespace Host
             g.tag = tag;
         }
 
-        private static Animator Animated(GameObject g, int particles)
+        private static void Animated(GameObject g, int particles)
         {
-            var animator = g.GetComponent<Animator>();
-            animator.events.Add(new AnimationEvent { time = 0.5f, functionName = "Finished" });
+            g.GetComponent<Animator>().events.Add(new AnimationEvent { time = 0.5f, functionName = "Finished" });
             for (int i = 0; i < particles; i++)
                 Host.Build.Sprite("Particle" + i, g.transform, "Particle", 0.3f, 0.3f).transform.localPosition = new Vector3(i * 0.2f, 0);
-            return animator;
         }
 
         public static Ship ShipTemplate(int type)

@@ -145,14 +145,10 @@ namespace Host
         /// <summary>Each fleet, highest scores first: name, size, scores, position.</summary>
         public static string State()
         {
-            var fleets = UnityEngine.Object.FindObjectsOfType(typeof(Fleet)).Cast<Fleet>().OrderByDescending(f => f.scores.value).ToList();
             var s = new StringBuilder();
-            for (int i = 0; i < fleets.Count; i++)
-            {
-                var f = fleets[i];
+            foreach (var f in UnityEngine.Object.FindObjectsOfType(typeof(Fleet)).Cast<Fleet>().OrderByDescending(f => f.scores.value))
                 s.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0}{1}: size {2}, scores {3}, at ({4:F1}, {5:F1})",
                     f is Game.Fleets.User.UserFleet ? "user " : "", f.name, f.size, f.scores.value, f.position.x, f.position.y));
-            }
             return s.ToString();
         }
     }

@@ -98,7 +98,6 @@ namespace Tests
             food.transform.position = gun.position + gun.right * 4f;
             Run("press FireButton", "wait 0.1");
             Assert.True(Active<Bullet>().Count >= 2);
-            var eatenColor = food.color;
             Run("release FireButton", "wait 0.3");
             Assert.Equal(4, fleet.size);
             var effect = Active<FoodDestroyEffect>().Single();
