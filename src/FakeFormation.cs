@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using Game.Fleets;
 
 public class FakeFormation 
@@ -20,8 +21,8 @@ public class FakeFormation
 
 		int lines 		= int.Parse(strmSettings.ReadLine()); 
 		int columns 	= int.Parse(strmSettings.ReadLine()); 
-		float[] rowsHeight = strmSettings.ReadLine().Split (' ').Select (rh => float.Parse (rh)).ToArray();
-		float[] columnsWidth = strmSettings.ReadLine().Split (' ').Select (ri => float.Parse (ri)).ToArray();
+		float[] rowsHeight = strmSettings.ReadLine().Split (' ').Select (rh => float.Parse (rh, CultureInfo.InvariantCulture)).ToArray();
+		float[] columnsWidth = strmSettings.ReadLine().Split (' ').Select (ri => float.Parse (ri, CultureInfo.InvariantCulture)).ToArray();
 
 		float formationWidth = columnsWidth.Sum ();
 		float formationHeight = rowsHeight.Sum ();

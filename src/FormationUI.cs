@@ -99,8 +99,9 @@ public class FormationUI : MonoBehaviour
 			// Shows the loaded count in the quantity field.
 			totalShips.text = line[0];
 
+			// Saved positions are already scaled, so they are unscaled here before AddShip scales them.
 			foreach (Vector3 position in positions)
-				main.AddShip (position);	
+				main.AddShip (position / main.shipScale);	
 		}
 	}
 }

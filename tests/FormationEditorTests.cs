@@ -25,7 +25,7 @@ namespace Tests
 
                 Run("type TotalShips 1", "type LoadFileName 003xC", "click LoadButton");
                 Assert.Equal("3", Find("TotalShips").GetComponent<InputField>().text);
-                Assert.Equal(new[] { 0f, 0.5f, 1f }, main.ships.Select(s => s.transform.localPosition.x));
+                Assert.Equal(new[] { 0f, 1f, 2f }, main.ships.Select(s => s.transform.localPosition.x));
                 Assert.Equal(3, main.GetComponentsInChildren<Ship>().Length);
 
                 Run("type PreviewName 003", "click PreviewButton");
