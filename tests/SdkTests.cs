@@ -128,12 +128,16 @@ namespace Tests
             Assert.False(rateMe.AskForReview());
 
             settings.timePassedSinceLastPrompt = rateMe.repeatAfterMinutes;
+            Player.Wait(1f);
             var popup = new GameObject("RatePopup").AddComponent<RatePopup>();
             Assert.True(rateMe.AskForReview(popup));
             Assert.Equal(rateMe.rateButtonText, popup.shownRateText);
+            rateMe.remindLaterAfterMinutes = 0.5f;
+            Player.Wait(40f);
             popup.answer = RateMeResult.RemindMeLater;
             Core.Singleton<Core.UI.WidgetManager>.main.CloseTopWidget();
             Assert.Equal(rateMe.remindLaterAfterMinutes, LoadSettings().rateMeSettings.nextPromptCooldown);
+            Assert.False(rateMe.AskForReview(popup), "the session before the answer does not count");
 
             Assert.True(rateMe.AskForReviewNow(popup));
             popup.answer = RateMeResult.NeverAskAgain;

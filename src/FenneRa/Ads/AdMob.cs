@@ -599,7 +599,7 @@ namespace FenneRa.Ads
             currentInterstitialRate = interstitialLevelRate;
             if (randomInterstitialRate)
             {
-                currentInterstitialRate = UnityEngine.Random.Range(minInterstitialLevelRate, maxInterstitialLevelRate);
+                currentInterstitialRate = UnityEngine.Random.Range(minInterstitialLevelRate, maxInterstitialLevelRate + 1);
             }
         }
 
@@ -613,7 +613,7 @@ namespace FenneRa.Ads
 
         public bool ShowRewardVideo()
         {
-            return rewardVideo.ShowRewardVideo();
+            return rewardVideo != null && rewardVideo.ShowRewardVideo();
         }
 
         public void DisableAdsInGame()

@@ -50,8 +50,8 @@ namespace FenneRa.Rating
         public float repeatAfterMinutes = 120f;
         
         /// <summary>
-        /// In minutes of unscaled time, and set when the app resumes; before the first resume it
-        /// stays 0, the app start.
+        /// In minutes of unscaled time, and set when the app resumes or a new cooldown starts;
+        /// before either it stays 0, the app start.
         /// </summary>
         private float currentSessionStart;
         private bool promptIsVisible = false;
@@ -108,9 +108,10 @@ namespace FenneRa.Rating
         /// Sets the next time when a user should see the rate me alert prompt
         /// </summary>
         /// <param name="cooldown">The next prompt cooldown time (in minutes).</param>
-        private static void RepeatAfter(float cooldown) {
-            // The elapsed time restarts from zero, so each new cooldown counts from now. Unsaved
-            // time in the current session still counts toward it.
+        private void RepeatAfter(float cooldown) {
+            // The elapsed time restarts from zero, so each new cooldown counts from now; the
+            // current session's time is counted from now too.
+            currentSessionStart = minutesFromGameStart;
             BririVex.main.rateMeSettings.timePassedSinceLastPrompt = 0;
             BririVex.main.rateMeSettings.nextPromptCooldown = cooldown;
             BririVex.main.Save();

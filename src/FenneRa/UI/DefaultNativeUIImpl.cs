@@ -50,15 +50,19 @@ namespace FenneRa.UI
                     visibleAlerts.Pop();
                     
                     if (OnAlertDialogClosed != null) {
-                        // The tag and button text are written into JSON without escaping, so a
-                        // quote in a button label would break the parse in NativeUI.
-                        string jsonResult = string.Format("{{\"tag\":\"{0}\", \"button\":\"{1}\"}}", alertInfo.tag, result);
+                        // The tag and button text are escaped as JSON strings, so a quote or a
+                        // backslash in a button label still parses in NativeUI.
+                        string jsonResult = string.Format("{{\"tag\":\"{0}\", \"button\":\"{1}\"}}", EscapeJson(alertInfo.tag), EscapeJson(result));
                         OnAlertDialogClosed.Invoke(jsonResult);
                     }
                 }
             }
         }
         
+        private static string EscapeJson(string text) {
+            return text.Replace("\\", "\\\\").Replace("\"", "\\\"");
+        }
+
         private string ShowModalAlert(AlertInfo info) {
             Vector2 titleSize = GUI.skin.label.CalcSize(new GUIContent(info.title));
             Vector2 messageSize = GUI.skin.label.CalcSize(new GUIContent(info.message));
