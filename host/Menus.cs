@@ -50,6 +50,7 @@ namespace Host
 
             Build.Object<PurchasesResolver>("PurchasesResolver");
             var sound = Build.Object<SoundPlayer>("SoundPlayer");
+            sound.mute = false;
             sound.rotationSound = new AudioClip(SoundPlayer.ROTATION, 0.3f);
             sound.shootSound = new AudioClip(SoundPlayer.SHOOT, 0.2f);
             sound.weaponBackSound = new AudioClip(SoundPlayer.WEAPON_BACK, 0.2f);

@@ -1,6 +1,8 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Core;
 using Core.Security;
 using Game.Profiles;
@@ -21,12 +23,19 @@ namespace Tests
             Profile.main.bestScores = new EncryptedInt(42);
             Profile.main.selectedShipIndex = 2;
             Profile.main.UnlockShip(2);
+            Profile.main.avgSessionDuration = 1.5f;
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
             Profile.main.Save();
 
+            // Loaded where the locale writes decimals with a comma.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             var loaded = new ObjectFileStorage<Profile>(ProfilePath).GetProfile();
+            Thread.CurrentThread.CurrentCulture = culture;
 
             Assert.Equal("pilot", loaded.nickname);
             Assert.Equal(700, loaded.coins.value);
+            Assert.True(loaded.coins != null);
             Assert.Equal(42, loaded.bestScores.value);
             Assert.Equal(2, loaded.selectedShipIndex);
             Assert.True(loaded.IsShipUnlocked(2));

@@ -4,6 +4,7 @@ using Core;
 using Core.Security;
 using Game;
 using Game.Fleets;
+using Game.Fleets.Formations;
 using Game.Fleets.User;
 using Game.Foods;
 using Game.Profiles;
@@ -118,6 +119,7 @@ namespace Tests
             Assert.True(4 == fleet.size, "size " + fleet.size + " errors " + string.Join(";", Engine.errors));
             Run("click SplitButton", "frames 2");
             Assert.Equal(2, fleet.size);
+            Assert.Equal(FormationsManager.main.GetSchemeFor(2).radius, fleet.radius);
             Assert.Equal(2, Active<ShipCorpse>().Count);
             Assert.Equal(Config.main.fleetExtraSpeed, fleet.velocity.magnitude, 1);
             Run("wait 2.5");
@@ -185,9 +187,15 @@ namespace Tests
             var background = GameObject.Find("Background").GetComponent<SpriteRenderer>();
             Assert.Equal(Config.main.levelMovingAreaSize * 1.5f, background.size.x);
             Assert.Equal(-Config.main.levelMovingAreaSize / 2, background.material.GetFloat("_LeftLimit"));
+            Assert.Equal(-Config.main.levelMovingAreaSize / 2, background.material.GetFloat("_BottomLimit"));
+            Assert.Equal(Config.main.levelMovingAreaSize / 2, background.material.GetFloat("_TopLimit"));
             Assert.Equal(new Vector3(150, 150), GameObject.Find("TopRightCorner").transform.localPosition);
             Assert.True(GameObject.Find("LeftEdge").GetComponent<SpriteRenderer>().bounds.Contains(new Vector3(-150, 140)));
             Assert.Contains(Active<SpriteRenderer>(), r => r.name == "Shadow");
+            // The light comes from the lower left, so shadows fall to the upper right.
+            var topEdge = GameObject.Find("TopEdge").transform;
+            var shadow = topEdge.GetComponentsInChildren<SpriteRenderer>().Single(r => r.name == "Shadow").transform;
+            Assert.Equal((0.5f, 0.5f), (shadow.position.x - topEdge.position.x, shadow.position.y - topEdge.position.y));
             Assert.Equal(9f, Camera.main.orthographicSize, 3);
             Assert.Contains(GUI.drawn, l => l.EndsWith("fps)"));
             Assert.Contains(GUI.drawn, l => l == "label: 00:00" || l == "label: 00:01");

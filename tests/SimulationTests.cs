@@ -38,6 +38,28 @@ namespace Tests
             Assert.Equal(bots.Count, trees.Count);
             Assert.Contains(trees, t => t.GetVariable("Victim").GetValue() != null);
 
+            // With the view past the border there is no place to show a fleet: it stays hidden
+            // and its pool and tree are free for the next spawn.
+            var bot = bots.First();
+            bot.gameObject.SetActive(false);
+            Camera.main.transform.position += new Vector3(1000, 0);
+            Messenger<NPCFleet>.Broadcast(GameEvent.NPC_FLEET_SPAWN, bot);
+            Assert.False(bot.gameObject.activeSelf);
+            Camera.main.transform.position -= new Vector3(1000, 0);
+            Messenger<NPCFleet>.Broadcast(GameEvent.NPC_FLEET_SPAWN, bot);
+            Assert.True(bot.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void BotsBeyondTheFirstAreSmallNearALargeUserFleet()
+        {
+            StartRound(3f);
+            Environment.main.userFleet.SetSize(30);
+            foreach (var bot in Active<NPCFleet>()) bot.gameObject.SetActive(false);
+            Player.Wait(0.5f);
+            var bots = Active<NPCFleet>();
+            Assert.True(bots.Count >= Config.main.minVisibleNPCFleets);
+            Assert.True(bots.Count(b => b.size > 4) <= 1, string.Join(", ", bots.Select(b => b.size)));
         }
 
         [Fact]
@@ -116,6 +138,17 @@ namespace Tests
             simulator.GetComponent<KillLeaderFleetEvent>().Perform(simulator);
             Assert.Equal(0, leader.scores.value);
             Assert.Equal(before + Config.main.scoresForDestroyedFleet + Config.main.scoresForKilledShip * Config.main.maxShipsInFleet, Total());
+
+            // The leader, on first place, is left the only invisible fleet: no fleet has the base
+            // award to be killed at random, and nobody is there to kill the leader.
+            leader = simulator.GetLeaderFleet();
+            leader.award = Config.main.scoresFor1stPlaceShip;
+            foreach (var other in Enumerable.Range(0, simulator.totalFleetsOnLevel).Select(simulator.GetFleetOnLevel).Where(f => f != leader && !f.gameObject.activeSelf).ToList())
+                other.Kill();
+            before = Total();
+            simulator.GetComponent<KillRandomFleetEvent>().Perform(simulator);
+            simulator.GetComponent<KillLeaderFleetEvent>().Perform(simulator);
+            Assert.Equal(before, Total());
         }
 
         [Fact]
@@ -145,7 +178,7 @@ namespace Tests
             Assert.Equal(SoundPlayer.KILL, AudioSource.played.Last());
             Player.Wait(0.5f);
             Assert.True(finished);
-            SimpleSoundPlayer.main.mute = false;
+            SimpleSoundPlayer.main.mute = true;
             SimpleSoundPlayer.main.PlaySound(SoundPlayer.SHOOT);
             Assert.DoesNotContain(SoundPlayer.SHOOT, AudioSource.played);
         }

@@ -22,9 +22,8 @@ namespace Core
             if (File.Exists(storagePath))
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                FileStream file = File.Open(storagePath, FileMode.Open);
-                data = bf.Deserialize(file) as T;
-                file.Close();
+                using (FileStream file = File.Open(storagePath, FileMode.Open))
+                    data = bf.Deserialize(file) as T;
             }
             else
             {
@@ -35,10 +34,9 @@ namespace Core
 
         public void SaveProfile(T profile)
         {
-            FileStream fileStream = File.Create(storagePath);
             BinaryFormatter formatter = new BinaryFormatter();
-			formatter.Serialize(fileStream, profile);
-			fileStream.Close();	
+            using (FileStream fileStream = File.Create(storagePath))
+				formatter.Serialize(fileStream, profile);
         }
 
     }

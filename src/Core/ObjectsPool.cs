@@ -254,7 +254,7 @@ namespace Core
 
         public void CancelFill()
         {
-            fillTask.Cancel();
+            fillTask?.Cancel();
         } 
 		#endregion
 

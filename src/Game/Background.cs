@@ -41,8 +41,8 @@ namespace Game
             // -150 and 150.
             backgroundSprite.material.SetFloat("_LeftLimit", -halfOfMovingArea);
             backgroundSprite.material.SetFloat("_RightLimit", halfOfMovingArea);
-            backgroundSprite.material.SetFloat("_BottomLimit", halfOfMovingArea);
-            backgroundSprite.material.SetFloat("_TopLimit", -halfOfMovingArea);
+            backgroundSprite.material.SetFloat("_BottomLimit", -halfOfMovingArea);
+            backgroundSprite.material.SetFloat("_TopLimit", halfOfMovingArea);
 
             // Setup angle sprites.
             topLeftCorner.transform.localPosition = new Vector3 (-halfOfMovingArea, halfOfMovingArea);

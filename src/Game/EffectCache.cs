@@ -57,6 +57,7 @@ namespace Game
             // Pools already may be filled after target get destroyed. So we shoul cancel that task.
             foodDestroyEffects.CancelFill();
             corpseDestroyEffects.CancelFill();
+            shipDestroyEffects.CancelFill();
         }
 
         private void OnShowFoodDestroyEffect(Food destroyedFood)

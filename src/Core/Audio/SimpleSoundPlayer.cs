@@ -28,12 +28,12 @@ namespace Core.Audio
 		}
 		
 		/// <summary>
-		/// Sounds play only while mute is true; otherwise the callback fires at once, and a missing
+		/// Sounds play only while mute is false; otherwise the callback fires at once, and a missing
 		/// clip does the same.
 		/// </summary>
 		public void PlaySound (string name, OnSoundFinishedDelegate OnSoundFinished = null, float volume = 1f)
 		{
-			if (mute) {
+			if (!mute) {
 				AudioClip clip = GetSoundBy (name);
 				if (clip != null) {
 					source.PlayOneShot (clip, volume);

@@ -164,6 +164,8 @@ namespace Core.Security
 
         public static bool operator ==(EncryptedInt lhs /* left-hand side*/, EncryptedInt rhs /* right-hand side*/)
         {
+            if (ReferenceEquals(lhs, null) || ReferenceEquals(rhs, null))
+                return ReferenceEquals(lhs, rhs);
             return lhs.value == rhs.value;
         }
 
@@ -182,7 +184,7 @@ namespace Core.Security
 
         public static bool operator !=(EncryptedInt lhs /* left-hand side*/, EncryptedInt rhs /* right-hand side*/)
         {
-            return !(lhs.value == rhs.value);
+            return !(lhs == rhs);
         }
 
         public static bool operator !=(EncryptedInt lhs /* left-hand side*/, int rhs /* right-hand side*/)

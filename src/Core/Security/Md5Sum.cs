@@ -12,8 +12,9 @@ namespace Core.Security
             var bytes = ue.GetBytes(strToEncrypt);
 
             // hash bytes
-            var md5 = new MD5CryptoServiceProvider();
-            var hashBytes = md5.ComputeHash(bytes);
+            byte[] hashBytes;
+            using (var md5 = new MD5CryptoServiceProvider())
+                hashBytes = md5.ComputeHash(bytes);
 
             var hashString = string.Empty;
             for (var i = 0; i < hashBytes.Length; i++)

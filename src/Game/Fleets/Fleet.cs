@@ -147,8 +147,10 @@ namespace Game.Fleets
 
 		protected virtual void OnShipRemoved()
 		{
-			// Losing a ship restarts the kill count toward the next growth.
+			// Losing a ship restarts the kill count toward the next growth, and the collider
+			// follows the smaller formation.
 			increaseMechanics.Reset();
+			fleetCollider.radius = state.fleetRadius;
 		}
 
 		public void Kill()

@@ -85,11 +85,11 @@ namespace Game.Fleets
 
         /// <summary>
         /// Must be called after Colorize, since bullets take the sprite color. Example: lifetime 2
-        /// and cooldown 0.5 give (int)(1.0 + 0.5) + 1 = 2 bullets.
+        /// and cooldown 0.5 give (int)(4.0 + 0.5) + 1 = 5 bullets.
         /// </summary>
         public void Init()
         {
-            var maxBulletsNumber = (int)(Config.main.bulletLifetime * 
+            var maxBulletsNumber = (int)(Config.main.bulletLifetime / 
                                           Config.main.minFleetShootCooldown + 0.5f) + 1;
 
             bulletsPool = new BulletsPool(transform, spriteRenderer.color, maxBulletsNumber);

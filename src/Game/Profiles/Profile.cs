@@ -2,6 +2,7 @@ namespace Game.Profiles
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Runtime.Serialization;
     using UnityEngine;
@@ -245,9 +246,8 @@ namespace Game.Profiles
             securityString += "bsc:" + bestScores.GetSecurityString();
             securityString += "sls:" + selectedShipIndex;
             securityString += "slc:" + selectedColorIndex;
-            // Float to string follows the current culture, so a locale change can alter the
-            // checksum.
-            securityString += "asd:" + avgSessionDuration;
+            // Written in the invariant culture, so a locale change leaves the checksum as it was.
+            securityString += "asd:" + avgSessionDuration.ToString(CultureInfo.InvariantCulture);
             securityString += "uns:" + unlockedShips.Count;
 
             foreach (var shipIndex in unlockedShips)

@@ -81,10 +81,13 @@ namespace Game.Simulation {
 		/// </summary>
 		/// <param name="useFromTop">False if random should get fleets whose award equals ScoresForDestroyedFleet only.</param>
 		public NPCFleet GetRandomInvisibleFleet(bool useFromTop) {
+			// Null when no fleet qualifies, or the list is empty.
+			if (!fleetsOnLevel.Exists(f => !f.gameObject.activeInHierarchy && (useFromTop || f.award == Config.main.scoresForDestroyedFleet))) {
+				return null;
+			}
 			int index = Random.Range(0, fleetsOnLevel.Count);
 			// Loops until it finds an inactive fleet; with useFromTop false that fleet's award
-			// must also equal the base score. If no fleet qualifies, or the list is empty, this
-			// never returns.
+			// must also equal the base score.
 			while (fleetsOnLevel[index].gameObject.activeInHierarchy || !useFromTop && fleetsOnLevel[index].award != Config.main.scoresForDestroyedFleet) {
 				index = Random.Range(0, fleetsOnLevel.Count);
 			}

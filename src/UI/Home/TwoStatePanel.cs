@@ -28,9 +28,8 @@ namespace UI.Home
         {
             get
             {
-                // Uses activeInHierarchy, so the result is false whenever the panel itself is
-                // inactive, whichever image is set.
-                return this.firstStateImage.gameObject.activeInHierarchy;
+                // Uses activeSelf, so the state holds while the panel itself is inactive.
+                return this.firstStateImage.gameObject.activeSelf;
             }
         }
         

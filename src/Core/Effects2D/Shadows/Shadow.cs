@@ -55,13 +55,13 @@ namespace Core.Effects2D.Shadows
 				// The shadow falls opposite the light: light from the left pushes it toward +x.
 				case LightDirection.Left: return new Vector3 (1, 0, 0);
 				case LightDirection.Right: return new Vector3 (-1, 0, 0);
-				case LightDirection.Up: return new Vector3 (0, 1, 0);
-				case LightDirection.Down: return new Vector3 (0, -1, 0);
+				case LightDirection.Up: return new Vector3 (0, -1, 0);
+				case LightDirection.Down: return new Vector3 (0, 1, 0);
 				// Diagonals are not normalized, so the offset is about 1.41 times size.
-				case LightDirection.LeftUp: return new Vector3 (1, 1, 0);
-				case LightDirection.RightUp: return new Vector3 (-1, 1, 0);
-				case LightDirection.LeftDown: return new Vector3 (1, -1, 0);
-				case LightDirection.RightDown: return new Vector3 (-1, -1, 0);
+				case LightDirection.LeftUp: return new Vector3 (1, -1, 0);
+				case LightDirection.RightUp: return new Vector3 (-1, -1, 0);
+				case LightDirection.LeftDown: return new Vector3 (1, 1, 0);
+				case LightDirection.RightDown: return new Vector3 (-1, 1, 0);
 			}
 			
 			return new Vector3 ();

@@ -22,6 +22,8 @@ namespace Game.Fleets.NPC
 
         private Dictionary<Ship, NPCShipsPool> shipsPools = new Dictionary<Ship, NPCShipsPool>();
 
+        private const int MAX_LOCATE_ATTEMPTS = 100;
+
         private void Awake()
         {
             ListenTo<NPCFleet>(GameEvent.NPC_FLEET_SPAWN, SpawnFleet);
@@ -91,7 +93,13 @@ namespace Game.Fleets.NPC
                 fleet.SetBehavior(behavior);
                 fleet.OnHidden += OnFleetHidden;
 
-                LocateFleetOnLevel(fleet);
+                // A fleet with no free place on the level is not shown, and its pool and tree
+                // are given back.
+                if (!LocateFleetOnLevel(fleet))
+                {
+                    OnFleetHidden(fleet);
+                    return;
+                }
 
                 fleet.gameObject.SetActive(true);
             }
@@ -117,9 +125,10 @@ namespace Game.Fleets.NPC
 
         /// <summary>
         /// Picks locations again until the fleet circle lies inside the moving area, shrunk by its
-        /// radius, and touches no obstacle. The loop has no attempt limit.
+        /// radius, and touches no obstacle, and gives up after MAX_LOCATE_ATTEMPTS picks, as when
+        /// the viewport lies past the border.
         /// </summary>
-        private void LocateFleetOnLevel(NPCFleet fleet)
+        private bool LocateFleetOnLevel(NPCFleet fleet)
         {
             var location = GetNewFleetLocation(fleet.radius);
 
@@ -134,8 +143,11 @@ namespace Game.Fleets.NPC
             bool findNewLocation = !restrictedBounds.Contains(fleet.position) ||
                                     Physics2D.OverlapCircle(fleet.position, fleet.radius, (int)obstaclesLayers) != null;
 
-            while (findNewLocation)
+            for (int attempt = 1; findNewLocation; attempt++)
             {
+                if (attempt == MAX_LOCATE_ATTEMPTS)
+                    return false;
+
                 location = GetNewFleetLocation(fleet.radius);
                 fleet.position = location.position;
 
@@ -145,6 +157,7 @@ namespace Game.Fleets.NPC
             }
 
             fleet.SetMovingDirection(location.orientation);
+            return true;
         }
 
         private Vector3 GetTargetMovingDirection()

@@ -35,6 +35,7 @@ namespace Game.Simulation.Events {
 					// The same fleet can be drawn more than once; this call loops until it finds
 					// an inactive fleet.
 					fleet = simulator.GetRandomInvisibleFleet(true);
+					if (fleet == null) return;
 					fleet.AddScores(pointsAmountPerFleet);
 				}
 				// The leftover goes to the last fleet drawn.

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace Game.Simulation.Events {
@@ -10,8 +11,10 @@ namespace Game.Simulation.Events {
 		public override void Perform(Simulator simulator) {
 			if (simulator.totalFleetsOnLevel > 0) {
 				Game.Fleets.NPC.NPCFleet fleetToKill = GetVictim(simulator);
-				// Only fleets that are not active in the hierarchy are removed by this event.
-				if (!fleetToKill.gameObject.activeInHierarchy) {
+				// Only fleets that are not active in the hierarchy are removed by this event, and
+				// only when another such fleet is there to receive the award.
+				if (fleetToKill != null && !fleetToKill.gameObject.activeInHierarchy &&
+				    Enumerable.Range(0, simulator.totalFleetsOnLevel).Select(simulator.GetFleetOnLevel).Any(f => f != fleetToKill && !f.gameObject.activeInHierarchy)) {
 					Game.Fleets.NPC.NPCFleet randomFleet = simulator.GetRandomInvisibleFleet(true);
 					// Redraws until the fleet receiving the award differs from the victim.
 					while (randomFleet == fleetToKill) {

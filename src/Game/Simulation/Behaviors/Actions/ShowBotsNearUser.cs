@@ -42,6 +42,7 @@ namespace Game.Simulation.Behaviors.Actions {
 			UserLevel userLevel = Statistics.main.GetUserLevelBySessionDuration();
 			for (int i = 0; i < totalBotsToShow; ++i) {
 				NPCFleet npcFleet = simulator.GetRandomInvisibleFleet(userLevel == UserLevel.Hardcore);
+				if (npcFleet == null) break;
 				// Bot numbers continue after the visible ones, so later bots are sized from a
 				// smaller share of the user fleet.
 				npcFleet.SetSize(GetFleetSize(totalVisibleBots + i + 1));
@@ -50,12 +51,10 @@ namespace Game.Simulation.Behaviors.Actions {
 		}
 
 		private int GetTotalBotsToShow () {
-			UserLevel userLevel = Statistics.main.GetUserLevelBySessionDuration();
+			UserLevel userLevel = Statistics.main.GetUserLevelByScores();
 			UserLevel userLevelBySessionDuration = Statistics.main.GetUserLevelBySessionDuration();
 
 			int maxBotsNumber = Config.main.maxVisibleNPCFleets;
-			// Both levels come from session duration, so the Hardcore branch inside this check is
-			// never reached.
 			if (userLevel == UserLevel.Novice) {
 				if (userLevelBySessionDuration == UserLevel.Novice) {
 					maxBotsNumber = Config.main.minVisibleNPCFleets + 1;
@@ -97,9 +96,10 @@ namespace Game.Simulation.Behaviors.Actions {
 		private int GetMinFleetSize(int botNumber) {
 			if (Environment.main.userFleet == null) return 1;
 			int userFleetSize = Environment.main.userFleet.size;
-			// Example: user size 30, bot 2 gives 30 / 2 - 3 = 12; never below 1.
+			// Example: user size 20, bot 2 gives 20 / 2 - 3 = 7; never below 1. Beyond the first bot
+			// a user fleet above 20 ships gets rivals from 1, as GetMaxFleetSize caps them at 4.
 			int size = userFleetSize / botNumber - 3;
-			if (size < 1) size = 1;
+			if (size < 1 || userFleetSize > 20 && botNumber > 1) size = 1;
 			return size;
 		}
 

@@ -67,7 +67,7 @@ namespace Game.Ships.NPC.Behaviors.Actions
 
         /// <summary>
         /// Roulette pick: each event owns a slice of width equal to its probability. With
-        /// probabilities 1 and 3, a roll below 1 picks the first, otherwise the second.
+        /// probabilities 1 and 3, a roll up to 1 picks the first, otherwise the second, up to 4 included.
         /// </summary>
         public RandomEvent SelectEvent()
         {
@@ -75,7 +75,7 @@ namespace Game.Ships.NPC.Behaviors.Actions
             float p = 0f;
             foreach (var ev in events.Value)
             {
-                if (rnd < ev.probability + p)
+                if (rnd <= ev.probability + p)
                 {
                     return ev;
                 }
@@ -83,8 +83,7 @@ namespace Game.Ships.NPC.Behaviors.Actions
                 p += ev.probability;
             }
 
-            // Reached only with an empty list or all-zero probabilities; the caller then calls
-            // Perform on null.
+            // Reached only with an empty list; the caller then calls Perform on null.
             return null;
         }
     }
