@@ -81,14 +81,15 @@ namespace Game.Simulation {
 		/// </summary>
 		/// <param name="useFromTop">False if random should get fleets whose award equals ScoresForDestroyedFleet only.</param>
 		public NPCFleet GetRandomInvisibleFleet(bool useFromTop) {
-			// Null when no fleet qualifies, or the list is empty.
-			if (!fleetsOnLevel.Exists(f => !f.gameObject.activeInHierarchy && (useFromTop || f.award == Config.main.scoresForDestroyedFleet))) {
+			// An inactive fleet qualifies; with useFromTop false its award must also equal the
+			// base score. Null when no fleet qualifies, or the list is empty.
+			System.Predicate<NPCFleet> qualifies = f => !f.gameObject.activeInHierarchy && (useFromTop || f.award == Config.main.scoresForDestroyedFleet);
+			if (!fleetsOnLevel.Exists(qualifies)) {
 				return null;
 			}
 			int index = Random.Range(0, fleetsOnLevel.Count);
-			// Loops until it finds an inactive fleet; with useFromTop false that fleet's award
-			// must also equal the base score.
-			while (fleetsOnLevel[index].gameObject.activeInHierarchy || !useFromTop && fleetsOnLevel[index].award != Config.main.scoresForDestroyedFleet) {
+			// Loops until it finds a qualifying fleet.
+			while (!qualifies(fleetsOnLevel[index])) {
 				index = Random.Range(0, fleetsOnLevel.Count);
 			}
 			return fleetsOnLevel[index];
