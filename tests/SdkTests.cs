@@ -101,7 +101,7 @@ namespace Tests
             public string shownRateText;
             protected override void SetupPopup(string title, string message, string rateButtonText, string remindLaterButtonText, string dontAskButtonText) => shownRateText = rateButtonText;
             protected override RateMeResult popupResult => answer;
-            public override void ProccessKeyEvents() { }
+            public override void ProcessKeyEvents() { }
         }
 
         [Fact]

@@ -31,9 +31,9 @@ namespace UI
         }
 
         /// <summary>
-        /// The ProccessKeyEvents callback method.
+        /// The ProcessKeyEvents callback method.
         /// </summary>
-        public override void ProccessKeyEvents() {
+        public override void ProcessKeyEvents() {
             // The back key rejects, the same as Close.
             if (Input.GetKeyDown(KeyCode.Escape)) {
                 Close();

@@ -8,8 +8,8 @@ namespace Core.Cameras {
 			Vector2 screenRatio = new Vector2 (1, 1);
 			// Viewport (1,1) maps to the top-right corner; doubling it gives full size only while
 			// the main camera is centred on the origin.
-			Vector2 worldRation = Camera.main.ViewportToWorldPoint (screenRatio);
-			return new Vector2 (worldRation.x * 2, worldRation.y * 2);
+			Vector2 worldRatio = Camera.main.ViewportToWorldPoint (screenRatio);
+			return new Vector2 (worldRatio.x * 2, worldRatio.y * 2);
 		}
 	}
 	

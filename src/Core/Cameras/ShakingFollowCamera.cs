@@ -11,27 +11,27 @@ namespace Core.Cameras {
 		[Tooltip("The maximum value of camera shift along a single direction (x or y).")]
 		public float shakingMagnitude;
 
-		private float elapsedTimeSinseShakeStart;
+		private float elapsedTimeSinceShakeStart;
 		
 		void Awake ()
 		{
 			// Starting the elapsed time at the duration keeps the camera still until Shake is
 			// called.
-			elapsedTimeSinseShakeStart = shakingDuration;
+			elapsedTimeSinceShakeStart = shakingDuration;
 		}
 
 		public void Shake ()
 		{
-			elapsedTimeSinseShakeStart = 0f;
+			elapsedTimeSinceShakeStart = 0f;
 		}
 	
 		void DoShake ()
 		{
-			if (elapsedTimeSinseShakeStart < shakingDuration) {
+			if (elapsedTimeSinceShakeStart < shakingDuration) {
 
-				elapsedTimeSinseShakeStart += Time.deltaTime;
+				elapsedTimeSinceShakeStart += Time.deltaTime;
 
-				float cycle = elapsedTimeSinseShakeStart / shakingDuration;
+				float cycle = elapsedTimeSinceShakeStart / shakingDuration;
 				// Full magnitude for the first three quarters of the cycle, then fades linearly to
 				// zero; e.g. cycle 0.875 gives shake 0.5.
 				float shake = 1 - Mathf.Clamp (4 * cycle - 3, 0f, 1f);

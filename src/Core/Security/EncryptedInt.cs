@@ -105,7 +105,7 @@ namespace Core.Security
         }
 
 		#endregion
-		#region Substraction
+		#region Subtraction
 
         public static EncryptedInt operator -(EncryptedInt lhs /* left-hand side*/, EncryptedInt rhs /* right-hand side*/)
         {

@@ -24,14 +24,14 @@ namespace Core.UI
 		private bool firstUpdate = true;
 		private bool isAligning;
 		private int selectedItemIndex;
-		private Vector3 uselectedItemScale;
+		private Vector3 unselectedItemScale;
 		private float dragStartX;
 
 		#region UNITY LIFE CYCLE
 		private void Awake()
 		{
 			// Read once in Awake, so later changes to scale do not affect the items.
-			uselectedItemScale = new Vector3 (scale, scale);
+			unselectedItemScale = new Vector3 (scale, scale);
 		}
 
 		private void Update()
@@ -172,7 +172,7 @@ namespace Core.UI
 			{
 				Transform item = transform.GetChild (i);
 				// Only the selected child is shown at full size.
-				item.localScale = i != selectedItemIndex ? uselectedItemScale : Vector3.one;
+				item.localScale = i != selectedItemIndex ? unselectedItemScale : Vector3.one;
 			}
 		}
 		#endregion

@@ -32,7 +32,7 @@ namespace Core.UI
 			if (Input.mousePresent)
 				touchesDown = GetMouseDownPosition ();
 			else
-				touchesDown = GeTouchesDownPosition ();
+				touchesDown = GetTouchesDownPosition ();
 
 			return touchesDown;
 		}
@@ -52,7 +52,7 @@ namespace Core.UI
 		/// Gets the touches down position.
 		/// </summary>
 		/// <returns>The touches down position.</returns>
-		private static List<Vector2> GeTouchesDownPosition()
+		private static List<Vector2> GetTouchesDownPosition()
 		{
 			foreach (Touch t in Input.touches) 
 			{
@@ -74,7 +74,7 @@ namespace Core.UI
 			if (Input.mousePresent)
 				touches = GetMousePressedPosition ();
 			else
-				touches = GeTouchesPosition ();
+				touches = GetTouchesPosition ();
 
 			return touches;
 		}
@@ -95,7 +95,7 @@ namespace Core.UI
 		/// Gets the touches position.
 		/// </summary>
 		/// <returns>The touches position.</returns>
-		private static List<Vector2> GeTouchesPosition()
+		private static List<Vector2> GetTouchesPosition()
 		{
 			foreach (Touch t in Input.touches) 
 			{
@@ -129,7 +129,7 @@ namespace Core.UI
 			if (Input.mousePresent)
 				touchesUp = GetMouseUpPosition ();
 			else
-				touchesUp = GeTouchesUpPosition ();
+				touchesUp = GetTouchesUpPosition ();
 
 			return touchesUp;
 		}
@@ -150,7 +150,7 @@ namespace Core.UI
 		/// Gets the touches up position.
 		/// </summary>
 		/// <returns>The touches up position.</returns>
-		private static List<Vector2> GeTouchesUpPosition()
+		private static List<Vector2> GetTouchesUpPosition()
 		{
 			foreach (Touch t in Input.touches) 
 			{

@@ -10,6 +10,6 @@ namespace Core.UI
 		/// <summary>
 		/// Procs the key events.
 		/// </summary>
-		public abstract void ProccessKeyEvents();
+		public abstract void ProcessKeyEvents();
 	}
 }

@@ -36,7 +36,7 @@ namespace Core.UI
 		{
 			// Only the top widget handles key events.
 			if (widgets.Count > 0)
-				widgets.Peek ().ProccessKeyEvents ();
+				widgets.Peek ().ProcessKeyEvents ();
 		}
 	}
 }

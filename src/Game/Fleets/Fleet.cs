@@ -285,7 +285,7 @@ namespace Game.Fleets
 		/// Per-mode behaviour. The base no-op methods let the invisible state skip moving,
 		/// rotating, shooting and danger kills.
 		/// </summary>
-		private abstract class FleetState : MessengeHandler
+		private abstract class FleetState : MessengerHandler
 		{
 			protected Fleet fleet { get; private set; }
 

@@ -56,7 +56,7 @@ namespace UI.HUD
         }
         
         /// Processes keyboard events.
-        public override void ProccessKeyEvents()
+        public override void ProcessKeyEvents()
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {

@@ -88,9 +88,9 @@ namespace UI.Home
         }
         
         /// <summary>
-        /// The ProccessKeyEvents callback method.
+        /// The ProcessKeyEvents callback method.
         /// </summary>
-        public override void ProccessKeyEvents() {
+        public override void ProcessKeyEvents() {
             if (Input.GetKeyDown(KeyCode.Escape)) {
                 OnCloseButtonClicked();
             }

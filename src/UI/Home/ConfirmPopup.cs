@@ -46,9 +46,9 @@ namespace UI.Home
         }
         
         /// <summary>
-        /// The ProccessKeyEvents callback method.
+        /// The ProcessKeyEvents callback method.
         /// </summary>
-        public override void ProccessKeyEvents() {
+        public override void ProcessKeyEvents() {
             // The back key counts as cancel.
             if (Input.GetKeyDown(KeyCode.Escape)) {
                 OnCancelButtonClick();

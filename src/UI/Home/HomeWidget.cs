@@ -244,7 +244,7 @@ namespace UI.Home
         }
         
         /// Processes keyboard events.
-        public override void ProccessKeyEvents()
+        public override void ProcessKeyEvents()
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {

@@ -220,7 +220,7 @@ namespace UI.Home
         }
         
         /// Processes keyboard events.
-        public override void ProccessKeyEvents()
+        public override void ProcessKeyEvents()
         {
             // Escape closes the widget without saving the profile.
             if (Input.GetKeyDown(KeyCode.Escape))

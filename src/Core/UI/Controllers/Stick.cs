@@ -19,7 +19,7 @@ namespace Core.UI.Controllers
 		/// </summary>
 		private float stickFieldRadius;
 		private StickState state;
-		private bool useLeftScreenSize = true;
+		private bool useLeftScreenSide = true;
 
 		/// <summary>
 		/// Replaces the state object, so touch tracking starts fresh. The chosen screen side is
@@ -64,7 +64,7 @@ namespace Core.UI.Controllers
 
 			// New states always start on the left side, so the right side has to be reapplied
 			// after each swap.
-			if (!useLeftScreenSize)
+			if (!useLeftScreenSide)
 				state.UseRightScreenSide ();
 		}
 
@@ -82,13 +82,13 @@ namespace Core.UI.Controllers
 		#endregion
 		public void UseRightScreenSide()
 		{
-			useLeftScreenSize = false;
+			useLeftScreenSide = false;
 			state.UseRightScreenSide ();
 		}
 
 		public void UseLeftScreenSide()
 		{
-			useLeftScreenSize = true;
+			useLeftScreenSide = true;
 			state.UseLeftScreenSide ();
 		}
 

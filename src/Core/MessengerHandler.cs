@@ -10,7 +10,7 @@ namespace Core
     /// <summary>
     /// Инструмент для обмена событиями
     /// </summary>
-	public abstract class MessengeHandler
+	public abstract class MessengerHandler
     {
         #region Protected
 
