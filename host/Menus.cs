@@ -46,7 +46,7 @@ namespace Host
             var progress = sdk.GetComponent<ProgressManager>();
             progress.androidLeaderboards = new[] { "scores", "fleet_size", "killed_ships", "destroyed_fleets" };
             progress.iosLeaderboards = progress.androidLeaderboards;
-            progress.achievements = new[] { new EvtaRex { name = "FirstPlace" } };
+            progress.achievements = new[] { new Achievement { name = "FirstPlace" } };
 
             Build.Object<PurchasesResolver>("PurchasesResolver");
             var sound = Build.Object<SoundPlayer>("SoundPlayer");

@@ -16,8 +16,8 @@ namespace FenneRa.Progress
         [Tooltip("The leader board names for the IOS platform.")]
         public string[] iosLeaderboards;
 
-        [Tooltip("Holds platform independent achivements which a user can receive playing the game.")]
-        public EvtaRex[] achievements;
+        [Tooltip("Holds platform independent achievements which a user can receive playing the game.")]
+        public Achievement[] achievements;
         
         /// <summary>
         /// The Start method of the MonoBehaviour
@@ -59,7 +59,7 @@ namespace FenneRa.Progress
             if (Social.localUser.authenticated) {
                 // Matches on the in-game name only; if several entries share a name, Array.Find
                 // returns the first.
-                EvtaRex foundAchievement = Array.Find(achievements, (EvtaRex a) => a.name == id);
+                Achievement foundAchievement = Array.Find(achievements, (Achievement a) => a.name == id);
                 
                 if (foundAchievement != null) {
                     string achievementId = foundAchievement.GetPlatformId();

@@ -10,7 +10,7 @@ namespace FenneRa.Rating
     /// </summary>
     public class RateMe : MonoBehaviour
     {
-        [Header("Product ID Settigns")]
+        [Header("Product ID Settings")]
         [Tooltip("The Apple store application id.")]
         public string iosAppId;
 
@@ -164,15 +164,15 @@ namespace FenneRa.Rating
         /// <summary>
         /// Called when the rate me alert panel had been show and closed
         /// </summary>
-        /// <param name="userChoise">The button text which has closed the rate me alert prompt.</param>
-        private void OnRateMeAlertClosed(string userChoise) {
+        /// <param name="userChoice">The button text which has closed the rate me alert prompt.</param>
+        private void OnRateMeAlertClosed(string userChoice) {
             // Matching is by button text, so the rate and remind texts must differ. Any other
             // text, including an empty result, turns the prompt off for good.
             promptIsVisible = false;
             
-            if (userChoise == rateButtonText) {
+            if (userChoice == rateButtonText) {
                 RateNow();
-            } else if(userChoise == remindLaterButtonText) {
+            } else if(userChoice == remindLaterButtonText) {
                 RepeatAfter(remindLaterAfterMinutes);
             } else {
                 NeverAskAgain();

@@ -7,9 +7,9 @@ namespace FenneRa.Progress
     /// Serializable so achievements can be edited as a list on ProgressManager in the inspector.
     /// </summary>
     [Serializable]
-    public class EvtaRex
+    public class Achievement
     {
-        [Tooltip("The achievements in-game name which is used to report achivement independently.")]
+        [Tooltip("The achievements in-game name which is used to report achievement independently.")]
         public string name;
 
         [SerializeField]
