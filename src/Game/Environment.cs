@@ -71,7 +71,7 @@ namespace Game
             }
             else
             {
-                RetisterNPCFleet(fleet as Fleets.NPC.NPCFleet);
+                RegisterNPCFleet(fleet as Fleets.NPC.NPCFleet);
             }
 
             leaderBoard.AddFleet(fleet);
@@ -88,7 +88,7 @@ namespace Game
             leaderBoard.enabled = true;
         }
 
-        private void RetisterNPCFleet(Fleets.NPC.NPCFleet fleet)
+        private void RegisterNPCFleet(Fleets.NPC.NPCFleet fleet)
         {
             fleet.OnNpcFleetDestroyed += OnNpcFleetDestroyed;
         }

@@ -19,7 +19,7 @@ namespace Game {
 			StartCoroutine(LoadHomeScreen());
 		}
 
-		private void OnSceneLoaded(Scene scene, LoadSceneMode moad) {
+		private void OnSceneLoaded(Scene scene, LoadSceneMode mode) {
 			// Unloads build index 0, which assumes the splash scene is first in the build.
 			SceneManager.UnloadSceneAsync(0);
 			SceneManager.sceneLoaded -= OnSceneLoaded;

@@ -41,12 +41,12 @@ namespace Game.Fleets
 
         private void Awake()
         {
-            this.ListenTo<List<Ship>, ShipCorpse, Color>(GameEvent.SPLIT_FLEET, SpleetFleet);
+            this.ListenTo<List<Ship>, ShipCorpse, Color>(GameEvent.SPLIT_FLEET, SplitFleet);
         }
 
         private void OnDestroy()
         {
-            this.Ignore<List<Ship>, ShipCorpse, Color>(GameEvent.SPLIT_FLEET, SpleetFleet);
+            this.Ignore<List<Ship>, ShipCorpse, Color>(GameEvent.SPLIT_FLEET, SplitFleet);
 
             foreach (var pool in corpsePools.Values)
             {
@@ -65,7 +65,7 @@ namespace Game.Fleets
             }
         }
 
-        private void SpleetFleet(List<Ship> ships, ShipCorpse shipCorpsePrefab, Color color)
+        private void SplitFleet(List<Ship> ships, ShipCorpse shipCorpsePrefab, Color color)
         {
             // Half, rounded down, become corpses. The last ship is read on each pass because
             // hiding it removes it from the same list.

@@ -9,7 +9,7 @@ namespace Game.Fleets
     /// </summary>
     public class ShipAnimator : MonoBehaviour
     {
-        private float elapsedTimeSinseShakeStart;
+        private float elapsedTimeSinceShakeStart;
 
         [Tooltip("The one shaking cycle duration in seconds.")]
         public float shakingDuration = 2f;
@@ -18,10 +18,10 @@ namespace Game.Fleets
 
         private void Update()
         {
-            if (elapsedTimeSinseShakeStart < shakingDuration)
+            if (elapsedTimeSinceShakeStart < shakingDuration)
             {
-                elapsedTimeSinseShakeStart += Time.deltaTime;
-                float normalizedValue = elapsedTimeSinseShakeStart / shakingDuration;
+                elapsedTimeSinceShakeStart += Time.deltaTime;
+                float normalizedValue = elapsedTimeSinceShakeStart / shakingDuration;
 
                 // Full strength for the first 75% of the cycle, then linear down to 0. Example: at
                 // normalized 0.875 this gives 1 - 0.5 = 0.5.
@@ -41,7 +41,7 @@ namespace Game.Fleets
             else
             {
                 transform.localPosition = Vector3.zero;
-                elapsedTimeSinseShakeStart = 0;
+                elapsedTimeSinceShakeStart = 0;
             }
         }
     }

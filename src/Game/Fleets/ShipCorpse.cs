@@ -46,10 +46,10 @@ namespace Game.Fleets
         protected override void OnEnable()
         {
             base.OnEnable();
-            StartCoroutine(AppeareOnScreen());
+            StartCoroutine(AppearOnScreen());
         }
 
-        private IEnumerator AppeareOnScreen()
+        private IEnumerator AppearOnScreen()
         {
             // The rate is fixed from the starting alpha. appearanceDuration must be above 0, and
             // the final step may dip slightly below corpseAlpha.

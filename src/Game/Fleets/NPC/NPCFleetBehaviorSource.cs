@@ -83,15 +83,15 @@ namespace Game.Fleets.NPC
         private Queue<BehaviorTree> SelectBehaviorSet()
         {
             UserLevel sessionLevel = Statistics.main.GetUserLevelBySessionDuration();
-            UserLevel scoresLVel = Statistics.main.GetUserLevelByScores();
+            UserLevel scoresLevel = Statistics.main.GetUserLevelByScores();
 
-            if (scoresLVel == UserLevel.Noob)
+            if (scoresLevel == UserLevel.Noob)
                 return noviceTrees;
 
-            if (scoresLVel == UserLevel.Midcore && sessionLevel != UserLevel.Noob)
+            if (scoresLevel == UserLevel.Midcore && sessionLevel != UserLevel.Noob)
                 return normalTrees;
 
-            if (scoresLVel == UserLevel.Hardcore && sessionLevel == UserLevel.Hardcore)
+            if (scoresLevel == UserLevel.Hardcore && sessionLevel == UserLevel.Hardcore)
                 return advancedTrees;
 
             return normalTrees;

@@ -16,7 +16,7 @@ namespace Game.Fleets.NPC.Behaviors
 		protected override void DoOnStart()
 		{
 			base.DoOnStart();
-			var direction = (Vector3) this.GetAimDirection();
+			var direction = this.GetAimDirection();
 			// A random fault angle within the min and max is applied before steering, so aiming is
 			// imperfect.
 			direction = VectorMath2D.RotateAroundOrigin(direction,

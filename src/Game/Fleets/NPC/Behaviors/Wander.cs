@@ -74,7 +74,7 @@ namespace Game.Fleets.NPC.Behaviors
 
             Vector3 newMovingDirection = VectorMath2D.RotateAroundOrigin(Vector3.right, angle);
 
-            fleet.Value.SetMovingDirection((Vector2)newMovingDirection);
+            fleet.Value.SetMovingDirection(newMovingDirection);
         }
         private void SelectWanderDuration()
         {
