@@ -96,10 +96,10 @@ namespace UI.Home
         {
             // Ad events are subscribed in Start and removed in OnDestroy. A handler added again
             // without being removed would run twice for each ad.
-            AdMob obj = FenneRaInstance.main.adMob;
-            obj.OnVideoLoaded += this.OnRewardVideoAdLoaded;
-            obj.OnVideoRewarded += this.OnRewardVideoAdFullyWatched;
-            obj.OnVideoClosed += this.OnRewardVideoClosed;
+            AdMob adMob = FenneRaInstance.main.adMob;
+            adMob.OnVideoLoaded += this.OnRewardVideoAdLoaded;
+            adMob.OnVideoRewarded += this.OnRewardVideoAdFullyWatched;
+            adMob.OnVideoClosed += this.OnRewardVideoClosed;
             // Registers the home page as the first widget once every object in the scene has been
             // created.
             WidgetManager.main.OpenWidget(this);
@@ -110,10 +110,10 @@ namespace UI.Home
         /// </summary>
         private void OnDestroy()
         {
-            AdMob obj = FenneRaInstance.main.adMob;
-            obj.OnVideoRewarded -= this.OnRewardVideoAdFullyWatched;
-            obj.OnVideoLoaded -= this.OnRewardVideoAdLoaded;
-            obj.OnVideoClosed -= this.OnRewardVideoClosed;
+            AdMob adMob = FenneRaInstance.main.adMob;
+            adMob.OnVideoRewarded -= this.OnRewardVideoAdFullyWatched;
+            adMob.OnVideoLoaded -= this.OnRewardVideoAdLoaded;
+            adMob.OnVideoClosed -= this.OnRewardVideoClosed;
             this.Ignore(GameEvent.COINS_AMOUNT_CHANGED, this.SyncCoins);
         }
         

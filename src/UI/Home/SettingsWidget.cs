@@ -84,7 +84,7 @@ namespace UI.Home
             }
             else
             {
-                this.SelectControledFire();
+                this.SelectControlledFire();
             }
         }
         
@@ -149,7 +149,7 @@ namespace UI.Home
         {
             if (this.useAutoFire)
             {
-                this.SelectControledFire();
+                this.SelectControlledFire();
             }
             else
             {
@@ -180,7 +180,7 @@ namespace UI.Home
         /// <summary>
         /// Switches to controlling own fire.
         /// </summary>
-        private void SelectControledFire()
+        private void SelectControlledFire()
         {
             // In the fire panel, the first state means controlled fire and the second means
             // auto-fire.

@@ -211,7 +211,7 @@ namespace UI.Home
         {
             ShipStoreElement element = this.shipElements[this.selectedShipIndex];
             // An unlocked ship costs 0, so buying it again takes no coins.
-            return element.unlocked ? 0 : (int)element.price;
+            return element.unlocked ? 0 : element.price;
         }
 
         /// <summary>
