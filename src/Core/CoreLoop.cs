@@ -39,11 +39,11 @@ namespace Core
 		{
 			// Next is read before DoUpdate, so an entity may remove its own node during its update
 			// without breaking the walk.
-			LinkedListNode<IUpdatable> obj = updatableObjects.First;
-			while (obj != null) {
-				LinkedListNode<IUpdatable> next = obj;
-				obj = obj.Next;
-				next.Value.DoUpdate ();
+			LinkedListNode<IUpdatable> node = updatableObjects.First;
+			while (node != null) {
+				LinkedListNode<IUpdatable> current = node;
+				node = node.Next;
+				current.Value.DoUpdate ();
 			}
 		}
 	}
