@@ -49,7 +49,7 @@ public class FormationUI : MonoBehaviour
 			var path = Application.dataPath + "/Resources/Formations/" + previewName.text+"X/" + previewName.text + "x"+indexName[i]+".txt";
 			if (File.Exists(path))
 			{
-				var data = System.IO.File.ReadAllText(path);
+				var data = File.ReadAllText(path);
 				StringReader file = new StringReader(data);
 
 				List<Vector3> positions = new List<Vector3>();
@@ -61,9 +61,8 @@ public class FormationUI : MonoBehaviour
 				{
 					var x = float.Parse(line[k++]);
 					var y = float.Parse(line[k++]);
-					var o = int.Parse(line[k++]);
-					Vector2 v = new Vector3(x,y);
-					positions.Add(v);
+					var sortingOrder = int.Parse(line[k++]);
+					positions.Add(new Vector3(x, y));
 				}
 
 				foreach (Vector3 position in positions)
@@ -80,7 +79,7 @@ public class FormationUI : MonoBehaviour
 		var path = Application.dataPath + "/Resources/Formations/" + loadFileName.text.Substring (0, 3)+"X/"+loadFileName.text + ".txt";
 		if (File.Exists(path))
 		{
-			var data = System.IO.File.ReadAllText(path);
+			var data = File.ReadAllText(path);
 			StringReader file = new StringReader(data);
 
 			List<Vector3> positions = new List<Vector3>();
@@ -90,10 +89,9 @@ public class FormationUI : MonoBehaviour
 			{
 				var x = float.Parse(line[j++]);
 				var y = float.Parse(line[j++]);
-				var o = int.Parse(line[j++]);
+				var sortingOrder = int.Parse(line[j++]);
 
-				Vector2 v = new Vector3(x,y);
-				positions.Add(v);
+				positions.Add(new Vector3(x, y));
 			}
 
 			// Shows the loaded count in the quantity field.
